@@ -1,0 +1,43 @@
+using System;
+using DraneRia.Core;
+using DraneRia.Data;
+
+namespace LanneNor.Downloader
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            var data2 = new DownloadItemData(new Uri("http://www.vendor.example/ysd.exe"),
+
+                "c:\\temp2\\",
+                "Test2.part", true);
+            var item2 = new DownloadItem(data2);
+
+
+            // Same source and folder as the first item; only the file name differs, so the two
+            // downloads do not write the same file.
+            var data = new DownloadItemData(new Uri("http://www.vendor.example/ysd.exe"),
+
+                                    "c:\\temp2\\",
+                                    "Test1.part", true);
+
+            var item = new DownloadItem(data);
+            var d = new DownloadManager();
+            d.DownloadItems.Add(item);
+            d.DownloadItems.Add(item2);
+            d.DownloadAsync();        
+            // Polls the batch state once per second; the loop ends only on Finished, Error or
+            // NotFound, so any other state keeps it waiting with no timeout.
+            while (d.State.State != DownloadState.Finished && d.State.State != DownloadState.Error && d.State.State != DownloadState.NotFound)
+            {
+                System.Threading.Thread.Sleep(1000);
+            }
+
+            // Stops the manager after the loop, waiting up to 100 for it.
+            d.StopAndWait(100);
+
+
+        }
+    }
+}

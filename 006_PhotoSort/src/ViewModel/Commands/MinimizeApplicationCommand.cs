@@ -1,0 +1,34 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+
+namespace PhotoSort.ViewModel.Commands
+{
+  public class MinimizeApplicationCommand : ICommand
+  {
+    /// <summary>
+    /// Minimize the application
+    /// </summary>
+    /// <param name="parameter"></param>
+    public void Execute(object parameter)
+    {
+      // Raising CanExecuteChanged after minimizing lets bound controls disable themselves, since
+      // CanExecute is false while minimized.
+      Application.Current.MainWindow.WindowState = WindowState.Minimized;
+      CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// determines if this command can be executed
+    /// </summary>
+    /// <param name="parameter"></param>
+    public bool CanExecute(object parameter)
+    {
+      // Reads the state on every query, so a change made outside this command shows only after
+      // CanExecuteChanged is raised.
+      return Application.Current.MainWindow.WindowState != WindowState.Minimized;
+    }
+
+    public event EventHandler CanExecuteChanged;
+  }
+}
