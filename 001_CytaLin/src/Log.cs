@@ -313,7 +313,7 @@ namespace CytaLin
       var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
       foreach (var propertyInfo in properties)
       {
-        if (propertyInfo.PropertyType.Module.ScopeName != "CommonLanguageRuntimeLibrary")
+        if (propertyInfo.PropertyType.Module != typeof(object).Module)
         {
           // A null nested value is passed into the recursion, where o.GetType() throws, and the
           // whole enumeration stops.

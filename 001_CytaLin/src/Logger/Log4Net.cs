@@ -138,13 +138,14 @@ namespace CytaLin.Logger
         MaxSizeRollBackups = _numberOfBackups,
         MaximumFileSize = _logFileSize,
         RollingStyle = RollingFileAppender.RollingMode.Size,
-        StaticLogFileName = true
+        StaticLogFileName = true,
+        // The locking model must be set before ActivateOptions opens the file, or the file stays
+        // under the default exclusive lock.
+        LockingModel = _lockingModel
       };
       _rollingFileAppender.ActivateOptions();
-      // This is set after ActivateOptions, and the LockingModel below is also assigned after it.
+      // This is set after ActivateOptions.
       _rollingFileAppender.PreserveLogFileNameExtension = true;
-
-      _rollingFileAppender.LockingModel = _lockingModel;
 
       _traceAppender = new TraceAppender {Layout = logLayout};
       
