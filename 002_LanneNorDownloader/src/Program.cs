@@ -1,6 +1,6 @@
 using System;
-using DraneRia.Core;
-using DraneRia.Data;
+using AbDownloader.Core;
+using AbDownloader.Data;
 
 namespace LanneNor.Downloader
 {
@@ -27,9 +27,9 @@ namespace LanneNor.Downloader
             d.DownloadItems.Add(item);
             d.DownloadItems.Add(item2);
             d.DownloadAsync();        
-            // Polls the batch state once per second; the loop ends only on Finished, Error or
-            // NotFound, so any other state keeps it waiting with no timeout.
-            while (d.State.State != DownloadState.Finished && d.State.State != DownloadState.Error && d.State.State != DownloadState.NotFound)
+            // Polls the batch state once per second; the loop ends only on Finished, UnknownError or
+            // FileNotFound, so any other state keeps it waiting with no timeout.
+            while (d.State.State != DownloadState.Finished && d.State.State != DownloadState.UnknownError && d.State.State != DownloadState.FileNotFound)
             {
                 System.Threading.Thread.Sleep(1000);
             }
