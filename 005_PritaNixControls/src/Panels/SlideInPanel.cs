@@ -133,7 +133,7 @@ namespace PritaNix.Controls.Panels
 			}
 			else
 				DebugOrLog(Logger, "SlideInPanel show view: " + View + "- does not have a uielement attached",
-					CytaLinLevel.Error);
+					CytaLinLevel.ERROR);
 		}
 
 		private void DebugOrLog(ICytaLin logger, string message, CytaLinLevel loglevel)
@@ -142,27 +142,20 @@ namespace PritaNix.Controls.Panels
 
 			switch (loglevel)
 			{
-				// Trace and Off both fall back to Info.
-				case CytaLinLevel.Trace:
-					logger.Info(message);
-					break;
-				case CytaLinLevel.Debug:
+				case CytaLinLevel.DEBUG:
 					logger.Debug(message);
 					break;
-				case CytaLinLevel.Info:
+				case CytaLinLevel.INFO:
 					logger.Info(message);
 					break;
-				case CytaLinLevel.Warn:
+				case CytaLinLevel.WARN:
 					logger.Warn(message);
 					break;
-				case CytaLinLevel.Error:
+				case CytaLinLevel.ERROR:
 					logger.Error(message);
 					break;
-				case CytaLinLevel.Fatal:
+				case CytaLinLevel.FATAL:
 					logger.Fatal(message);
-					break;
-				case CytaLinLevel.Off:
-					logger.Info(message);
 					break;
 				default:
 					break;
@@ -406,7 +399,7 @@ namespace PritaNix.Controls.Panels
 
 		private void SlideOut(UIElement element, Direction direction, double time)
 		{
-			DebugOrLog(Logger, "SlideInPanel: SlideOut - " + element, CytaLinLevel.Debug);
+			DebugOrLog(Logger, "SlideInPanel: SlideOut - " + element, CytaLinLevel.DEBUG);
 			EaseObject transition;
 			switch (direction)
 			{

@@ -1,6 +1,7 @@
 using System;
 using PritaNix.Controls.Dialogs.AbMessageBox.Commands;
 using PritaNix.Controls.Dialogs.AbMessageBox.Enums;
+using PritaNix.Controls.Dialogs.AbMessageBox.Interfaces;
 using PritaNix.Controls.Dialogs.AbMessageBox.View;
 using PritaNix.Controls.Dialogs.AbMessageBox.ViewModel;
 using System.Collections.Generic;
@@ -698,6 +699,19 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
             if (customMessageBoxContent != null)
             {
                 viewModel.CustomMessageBoxContent = customMessageBoxContent;
+
+                // Content with its own buttons closes the box with the result it reports, through
+                // the command the caller installs. The handler serves this one box only.
+                if (customMessageBoxContent is IAbMessageBoxResultCommand resultCommand)
+                {
+                    ButtonClicked handler = null;
+                    handler = (sender, args) =>
+                    {
+                        resultCommand.ButtonClicked -= handler;
+                        viewModel.ButtonClickedCommand?.Execute(args.Result);
+                    };
+                    resultCommand.ButtonClicked += handler;
+                }
             }
             else
             {
