@@ -1136,11 +1136,11 @@ namespace MinoDor
         {
             if (AppInformation.DebugMode)
             {
-                Log = new Log(appInformation, AbCoreInfo.VersionFormatted, CytaLinLevel.Debug);
+                Log = new Log(appInformation, AbCoreInfo.VersionFormatted, CytaLinLevel.DEBUG);
             }
             else
             {
-                Log = new Log(appInformation, AbCoreInfo.VersionFormatted, CytaLinLevel.Info);
+                Log = new Log(appInformation, AbCoreInfo.VersionFormatted, CytaLinLevel.INFO);
             }
         }
 
