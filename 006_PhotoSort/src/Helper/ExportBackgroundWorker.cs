@@ -174,7 +174,7 @@ namespace PhotoSort.Helper
                         // UI thread after the message closes.
                         AbMessageBox
                             .ShowInternalAsync(new MessagePopup() { Title = (string)Application.Current.Resources["PhotoSort.Popup.ExportError.Title"], Message = (string)Application.Current.Resources["PhotoSort.Popup.ExportError.Text"] }
-                                , null, MessageBoxButton.OK, null, null, null, null, false, null, false, null)
+                                , null, MessageBoxButton.OK, null, null, null, null, false, null, false)
                             .ContinueWith((t) =>
                             {
                                 Application.Current.Dispatcher.Invoke(() =>
@@ -255,7 +255,7 @@ namespace PhotoSort.Helper
                         MainViewModel.Instance.PopupVisibility = Visibility.Visible;
                         AbMessageBox
                             .ShowInternalAsync(new MessagePopup() { Title = (string)Application.Current.Resources["PhotoSort.Popup.ExportError.Title"], Message = (string)Application.Current.Resources["PhotoSort.Popup.ExportError.Text"] }
-                                , null, MessageBoxButton.OK, null, null, null, null, false, null, false, null)
+                                , null, MessageBoxButton.OK, null, null, null, null, false, null, false)
                             .ContinueWith((t) =>
                             {
                                 Application.Current.Dispatcher.Invoke(() =>

@@ -402,6 +402,10 @@ namespace PhotoSort.Helper
                 command.Parameters.AddWithValue("@hasAssignedCategory", Convert.ToInt32(image.HasAssignedCategory).ToString());
                 command.Parameters.AddWithValue("@isFavorite", Convert.ToInt32(image.IsFavorite).ToString());
                 command.ExecuteNonQuery();
+                // The row is new, so its links are written under the new id.
+                command = conn.CreateCommand();
+                command.CommandText = "select last_insert_rowid()";
+                image.Id = (Int64)command.ExecuteScalar();
                 UpdateImageAssociatedCategories(image, conn);
                 UpdateDBLastChange(conn);
             }

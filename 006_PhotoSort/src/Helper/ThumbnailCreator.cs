@@ -160,6 +160,8 @@ namespace PhotoSort.Helper
                 {
                     // Rotate image by its EXIF orientation, then by the given degree
                     image.Mutate(ctx => ctx.RotateByExif(imagePath).Rotate(degree));
+                    // The pixels are upright now, so the EXIF tag must not turn them again.
+                    image.RemoveExifRotationProperty();
 
                     // Then save the image.
                     image.Save(imagePath);

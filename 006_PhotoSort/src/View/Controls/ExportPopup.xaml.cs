@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using MinoDor;
 using PritaNix.Controls.Dialogs.AbMessageBox.Interfaces;
 using AbLanguage;
-using CytaLin.common.api.Constant;
 using PhotoSort.ViewModel.ViewModels;
 using Ookii.Dialogs.Wpf;
 

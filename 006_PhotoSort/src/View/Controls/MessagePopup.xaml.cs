@@ -1,6 +1,5 @@
 using System.Windows;
 using UCapt=System.Windows.Controls;
-using AlbeLix.Application;
 using MinoDor;
 using PritaNix.Controls.Dialogs.AbMessageBox.Interfaces;
 

@@ -21,7 +21,7 @@ namespace PhotoSort.View.Windows
         {
             // Set before InitializeComponent so bindings created while the XAML loads already
             // resolve against this view model.
-            this.DataContext = new MainViewModel();
+            this.DataContext = MainViewModel.Instance;
             InitializeComponent();
             dispatcher = Dispatcher.CurrentDispatcher;
 
