@@ -101,6 +101,7 @@ namespace PhotoSort.ViewModel.ViewModels
         public ICommand EditCategoryCommand { get; }
         public ICommand DeleteCategoryCommand { get; }
         public ICommand ExportCategoryCommand { get; }
+        public ICommand ExportFavoritesCommand { get; }
         public ICommand CancelExportCommand { get; }
         public ICommand OpenSettingsCommand { get; }
         public ICommand OpenFaqCommand { get; }
@@ -119,6 +120,7 @@ namespace PhotoSort.ViewModel.ViewModels
             EditCategoryCommand = new AsyncCommand(parameter => EditCategory((Category)parameter));
             DeleteCategoryCommand = new AsyncCommand(parameter => DeleteCategory((Category)parameter));
             ExportCategoryCommand = new AsyncCommand(parameter => ExportCategory((Category)parameter));
+            ExportFavoritesCommand = new AsyncCommand(parameter => ExportCategory(SortViewModel.FavoritesFilter));
             CancelExportCommand = new RelayCommand(parameter => export?.Cancel(), parameter => IsExportActive);
             OpenSettingsCommand = new RelayCommand(parameter => OpenSettings());
             OpenFaqCommand = new AsyncCommand(parameter => ShowPopup(new FAQPopup()));

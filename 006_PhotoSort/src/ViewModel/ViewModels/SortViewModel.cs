@@ -83,6 +83,11 @@ namespace PhotoSort.ViewModel.ViewModels
         public ObservableCollection<Category> FilterCriteria { get; } = new ObservableCollection<Category>();
 
         /// <summary>
+        /// The favourites filter entry; exporting it exports the favourites.
+        /// </summary>
+        internal Category FavoritesFilter => favoritesFilter;
+
+        /// <summary>
         /// Filters the default view of the active album's images, which every list bound to
         /// ActiveAlbum.Images shows.
         /// </summary>
@@ -338,7 +343,8 @@ namespace PhotoSort.ViewModel.ViewModels
         internal async Task ImportFiles(IEnumerable<string> paths)
         {
             var album = MainViewModel.Instance.ActiveAlbum;
-            if (album == null || IsImportActive)
+            // One import at a time; IsImportActive follows only once the main window handled the start.
+            if (album == null || importAlbum != null)
                 return;
 
             var files = paths.SelectMany(path => Directory.Exists(path) ? Directory.GetFiles(path) : new[] { path })
