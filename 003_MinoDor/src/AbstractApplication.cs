@@ -17,6 +17,7 @@ using AlbeLix.Interfaces;
 using AlbeLix.Models;
 using MinoDor.Helper;
 using MinoDor.Model;
+using MinoDor.Model.AbApi;
 using MinoDor.Model.TipScreen;
 using MinoDor.Model.TrialScreen;
 using MinoDor.View.Controls.TipScreen;
@@ -288,6 +289,9 @@ namespace MinoDor
                     this.CheckForUpdate();
 
                     Log.Info("Checked for update");
+
+                    // run the API events for this application with its handlers
+                    TaskHelper.RunAsyncMethodAndLogErrors(() => ApiEventHelper.ProcessEventsAsync(AppInformation, this.GetAbApiEventHandlers(), Log), Log);
                 }
                 else
                 {
@@ -378,10 +382,17 @@ namespace MinoDor
         /// <summary>
         /// Gets the API event handlers.
         /// </summary>
-        /// <returns>Returns a dictionary of API event handlers, otherwise null.</returns>
+        /// <returns>Returns a dictionary of API event handlers, by default the MinoDor handlers of every event type.</returns>
         protected virtual Dictionary<ApiEventHandler, IAbApiEventHandler> GetAbApiEventHandlers()
         {
-            return null;
+            return new Dictionary<ApiEventHandler, IAbApiEventHandler>
+            {
+                { ApiEventHandler.Unknown, new DefaultUnknownEventHandler() },
+                { ApiEventHandler.TextMessage, new DefaultTextMessageHandler() },
+                { ApiEventHandler.DebugInfo, new DefaultDebugInfoHandler() },
+                { ApiEventHandler.DownloadUpdate, new DefaultDownloadUpdateHandler() },
+                { ApiEventHandler.DownloadUpdateManually, new DefaultDownloadUpdateManuallyHandler() }
+            };
         }
         
         #region Analytics

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using AlbeLix.Extensions;
 using AlbeLix.Helper;
 
 namespace MinoDor.ViewModel.Commands
@@ -12,35 +13,12 @@ namespace MinoDor.ViewModel.Commands
     public class ShowApplicationCommand : ICommand
     {
         /// <summary>
-        /// Restores a minimized main window, shows a hidden one and activates it.
+        /// Show the main window on the GUI thread
         /// </summary>
         /// <param name="parameter"></param>
         public void Execute(object parameter)
         {
-            ViewHelper.ExecuteOnGuiThread(() =>
-            {
-                var window = Application.Current?.MainWindow;
-                if (window == null)
-                {
-                    return;
-                }
-
-                if (!window.IsVisible)
-                {
-                    window.Show();
-                }
-
-                if (window.WindowState == WindowState.Minimized)
-                {
-                    window.WindowState = WindowState.Normal;
-                }
-
-                window.Activate();
-                // Topmost on and off lifts the window above others even when Windows refuses to activate it.
-                window.Topmost = true;
-                window.Topmost = false;
-                window.Focus();
-            });
+            ViewHelper.ExecuteOnGuiThread(() => Application.Current?.MainWindow?.BringToFront());
         }
 
         /// <summary>

@@ -210,7 +210,7 @@ namespace MinoDor.View.Controls.TrialScreen
     {
       if (!string.IsNullOrEmpty(WebsiteUrl))
       {
-        Process.Start(WebsiteUrl);
+        InternetHelper.OpenUrl(WebsiteUrl);
       }
       var offerUrl = DiscountAndUrlHelper.GetOfferUrl(AppInformation, DiscountAndUrlHelper.Dialog.TrialFunctionUpgrade);
       if (!string.IsNullOrEmpty(offerUrl))

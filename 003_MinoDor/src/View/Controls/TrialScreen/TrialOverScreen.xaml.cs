@@ -287,7 +287,7 @@ namespace MinoDor.View.Controls.TrialScreen
         {
             if (!string.IsNullOrEmpty(WebsiteUrl))
             {
-                Process.Start(WebsiteUrl);
+                InternetHelper.OpenUrl(WebsiteUrl);
             }
             else
             {
