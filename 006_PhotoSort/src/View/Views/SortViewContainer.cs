@@ -1,4 +1,4 @@
-using AbLanguage.AbLanguage;
+using AbLanguage;
 using PhotoSort.Bootstrap;
 using PhotoSort.Helper;
 using PhotoSort.Resources.Images;

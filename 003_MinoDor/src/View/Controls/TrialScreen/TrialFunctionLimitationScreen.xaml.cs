@@ -7,8 +7,8 @@ using System.Windows.Controls;
 using AlbeLix.Helper;
 using AlbeLix.Models;
 using MinoDor.Helper;
-using LordaNia;
-using LordaNia.Model;
+using AbLanguage;
+using AbLanguage.Model;
 
 namespace MinoDor.View.Controls.TrialScreen
 {
