@@ -6,7 +6,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Threading.Tasks;
-using System.Windows;
 using AbRegistration.Model.Enums;
 using AlbeLix.Helper;
 using AlbeLix.Models;
@@ -29,9 +28,10 @@ namespace AbRegistration
         private static AbRegistrationTypeEnum _registrationType;
 
         /// <summary>
-        /// Sets up the registration for the application.
+        /// Sets up the registration for the application; language and owner are for a registration dialog, which the
+        /// stand-in does not show.
         /// </summary>
-        public static void Compose(AppInformation appInformation, CultureInfo cultureInfo, ICytaLin logger, AbRegistrationTypeEnum registrationType, AbLanguage.Language language, Window owner)
+        public static void Compose(AppInformation appInformation, CultureInfo cultureInfo, ICytaLin logger, AbRegistrationTypeEnum registrationType, AbLanguage.Language language, object owner)
         {
             _appInformation = appInformation;
             _logger = logger;
