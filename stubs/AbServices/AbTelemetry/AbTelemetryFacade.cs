@@ -56,13 +56,10 @@ namespace AbTelemetry
         /// </summary>
         public static void SendOrAddEventTelemetry(string category, string action, object label = null, long? value = null)
         {
-            if (_logger == null)
+            if (!Send(new JArray(CreateEntry(category, action, label, value))))
             {
                 AddLocalEventTelemetry(category, action, label, value);
-                return;
             }
-
-            Send(new JArray(CreateEntry(category, action, label, value)));
         }
 
         /// <summary>
@@ -126,8 +123,16 @@ namespace AbTelemetry
                 return false;
             }
 
-            _logger.Info("Telemetry sent: " + entries.ToString(Formatting.None));
-            return true;
+            try
+            {
+                _logger.Info("Telemetry sent: " + entries.ToString(Formatting.None));
+                return true;
+            }
+            catch (InvalidOperationException)
+            {
+                // the log has been shut down (application exit): the entries stay for the next start
+                return false;
+            }
         }
     }
 }
