@@ -130,7 +130,7 @@ namespace MinoDor.Model.AbApi
                 return;
             }
 
-            this.CleanDownloadDirectory(itemData);
+            CleanDownloadDirectory(itemData);
 
             var unzipSuccess = true;
             try
