@@ -112,13 +112,13 @@ namespace PhotoSort.ViewModel.ViewModels
             ChangeActiveAlbumCommand = new RelayCommand(parameter => ChangeActiveAlbum((Album)parameter));
             NewAlbumCommand = new AsyncCommand(parameter => NewAlbum());
             RenameAlbumCommand = new AsyncCommand(parameter => RenameAlbum((Album)parameter));
-            DeleteAlbumCommand = new AsyncCommand(parameter => DeleteAlbum((Album)parameter));
+            DeleteAlbumCommand = new RelayCommand(parameter => DeleteAlbum((Album)parameter));
             MoveAlbumUpCommand = new RelayCommand(parameter => MoveAlbum((Album)parameter, -1), parameter => Albums.IndexOf(parameter as Album) > 0);
             MoveAlbumDownCommand = new RelayCommand(parameter => MoveAlbum((Album)parameter, 1), parameter => parameter is Album album && Albums.IndexOf(album) < Albums.Count - 1);
             ExportAlbumCommand = new AsyncCommand(parameter => ExportAlbum((Album)parameter));
             NewCategoryCommand = new AsyncCommand(parameter => NewCategory());
             EditCategoryCommand = new AsyncCommand(parameter => EditCategory((Category)parameter));
-            DeleteCategoryCommand = new AsyncCommand(parameter => DeleteCategory((Category)parameter));
+            DeleteCategoryCommand = new RelayCommand(parameter => DeleteCategory((Category)parameter));
             ExportCategoryCommand = new AsyncCommand(parameter => ExportCategory((Category)parameter));
             ExportFavoritesCommand = new AsyncCommand(parameter => ExportCategory(SortViewModel.FavoritesFilter));
             CancelExportCommand = new RelayCommand(parameter => export?.Cancel(), parameter => IsExportActive);
@@ -188,10 +188,8 @@ namespace PhotoSort.ViewModel.ViewModels
                 savedAlbumsHelper.UpdateAlbumName(album);
         }
 
-        private async Task DeleteAlbum(Album album)
+        private void DeleteAlbum(Album album)
         {
-            if (await ShowQuestion("PhotoSort.Popup.DeleteAlbum.Title", "PhotoSort.Popup.DeleteAlbum.Text") != MessageBoxResult.Yes)
-                return;
             SortViewModel.CancelImport(album);
             Albums.Remove(album);
             savedAlbumsHelper.RemoveItem(album);
@@ -241,10 +239,8 @@ namespace PhotoSort.ViewModel.ViewModels
         /// <summary>
         /// Removes the category from the album and from every image it was assigned to.
         /// </summary>
-        private async Task DeleteCategory(Category category)
+        private void DeleteCategory(Category category)
         {
-            if (await ShowQuestion("PhotoSort.Popup.DeleteCategory.Title", "PhotoSort.Popup.DeleteCategory.Text") != MessageBoxResult.Yes)
-                return;
             var images = ActiveAlbum.Images.Where(image => image.AssignedCategories.Remove(category)).ToList();
             ActiveAlbum.Categories.Remove(category);
             savedAlbumsHelper.RemoveCategory(category);
@@ -330,26 +326,17 @@ namespace PhotoSort.ViewModel.ViewModels
         /// <summary>
         /// Shows the control as popup inside the main window, with the window greyed out behind it.
         /// </summary>
-        private async Task<MessageBoxResult> ShowPopup(UserControl popup, MessageBoxButton buttons = MessageBoxButton.OK)
+        private async Task<MessageBoxResult> ShowPopup(UserControl popup)
         {
             PopupVisibility = Visibility.Visible;
             try
             {
-                return await AbMessageBox.ShowInternalAsync(popup, null, buttons);
+                return await AbMessageBox.ShowInternalAsync(popup, null, MessageBoxButton.OK);
             }
             finally
             {
                 PopupVisibility = Visibility.Collapsed;
             }
-        }
-
-        private Task<MessageBoxResult> ShowQuestion(string titleKey, string messageKey)
-        {
-            return ShowPopup(new MessagePopup
-            {
-                Title = (string)Application.Current.Resources[titleKey],
-                Message = (string)Application.Current.Resources[messageKey]
-            }, MessageBoxButton.YesNo);
         }
 
         private void OpenSettings()
