@@ -52,6 +52,9 @@ namespace MinoDor.View.Controls.TipScreen
                 {
                     _language.LanguageChanged += Instance_LanguageChanged;
                 }
+                // The windows set the language last, so the texts computed from the other properties are
+                // refreshed here.
+                Instance_LanguageChanged(_language?.SelectedLanguage);
             }
         }
 

@@ -64,6 +64,9 @@ namespace MinoDor.View.Controls.TrialScreen
         {
           _language.LanguageChanged += Instance_LanguageChanged;
         }
+        // The windows set the language last, so the texts computed from the other properties are
+        // refreshed here.
+        Instance_LanguageChanged(_language?.SelectedLanguage);
       }
     }
 

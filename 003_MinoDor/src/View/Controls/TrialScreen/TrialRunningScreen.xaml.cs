@@ -92,6 +92,9 @@ namespace MinoDor.View.Controls.TrialScreen
                 _language = value;
                 if (_language != null)
                     _language.LanguageChanged += Instance_LanguageChanged;
+                // The windows set the language last, so the texts computed from the other properties are
+                // refreshed here.
+                Instance_LanguageChanged(_language?.SelectedLanguage);
             }
         }
 
