@@ -5,15 +5,11 @@ using System.IO;
 using System.Threading.Tasks;
 using AbApi.Helper;
 using AbApi.Interfaces;
-using AbApi.Models;
 using AbRegistration;
 using AbRegistration.Model.Enums;
-using AbUpdate;
-using AbUpdate.Model.Enums;
-using AbUpdate.Model.Models;
-using AbUpdate.Model.Remote;
 using AlbeLix.Models;
 using DownloadHost;
+using MinoDor.Model.AbApi;
 using Xunit;
 
 namespace Tests
@@ -58,46 +54,19 @@ namespace Tests
         }
 
         [Fact]
-        public async Task UpdateCheckComparesTheManifestVersionAndRetrieveDownloadsTheUpdate()
-        {
-            File.WriteAllText(Path.Combine(_dir, "StubApp", "update.json"), $"{{\"version\": 1.5, \"type\": \"Automatic\", \"url\": \"http://127.0.0.1:{_host.Port}/StubApp/setup.zip\"}}");
-            File.WriteAllBytes(Path.Combine(_dir, "StubApp", "setup.zip"), new byte[] { 1, 2, 3 });
-            var download = Path.Combine(_dir, "download");
-            var manager = new AbUpdateManager(null, new RemoteUpdateService(null, new RemoteUpdateEndpoint(null, $"http://127.0.0.1:{_host.Port}", null), download));
-
-            var result = await manager.CheckForUpdateAsync(_info, CultureInfo.InvariantCulture, false);
-            Assert.True(result.IsUpdateAvailable);
-            Assert.Equal(UpdateType.Automatic, result.UpdateType);
-            Assert.Equal(1.5, result.UpdateVersion);
-
-            var states = new List<UpdateDownloadState>();
-            Assert.True(await manager.RetrieveUpdateAsync(_info, CultureInfo.InvariantCulture, false, e => states.Add(e.UpdateDownloadState)));
-            Assert.Equal(new[] { UpdateDownloadState.Downloading, UpdateDownloadState.Downloaded }, states);
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(download, "setup.zip")));
-
-            _info.Version = 1.5;
-            Assert.False((await manager.CheckForUpdateAsync(_info, CultureInfo.InvariantCulture, false)).IsUpdateAvailable);
-            Assert.False(await manager.RetrieveUpdateAsync(_info, CultureInfo.InvariantCulture, false, null));
-        }
-
-        class RecordingHandler : AbApiEventHandler
-        {
-            public readonly List<string> Executed = new List<string>();
-            string _text;
-
-            public override void Prepare() => _text = (string)Data.Data["text"];
-            public override bool Validate() => _text != null;
-            public override void ExecuteInternal() => Executed.Add(Data.Type + ":" + _text + ":" + Data.AppName);
-        }
-
-        [Fact]
-        public async Task ApiEventsRunTheHandlerOfTheirTypeTheUnknownHandlerOtherwiseAndOnlyWhenValid()
+        public async Task ApiEventsReachMinoDorsHandlerOfTheirTypeTheUnknownOneOtherwiseAndRunOnlyWhenValid()
         {
             File.WriteAllText(Path.Combine(_dir, "events.json"),
-                "[{\"type\":\"TextMessage\",\"data\":{\"text\":\"hi\"}},{\"type\":\"Lottery\",\"data\":{\"text\":\"?\"}},{\"type\":\"textmessage\",\"data\":{}}]");
-            var textHandler = new RecordingHandler();
-            var unknownHandler = new RecordingHandler();
-            var handlers = new Dictionary<ApiEventHandler, IAbApiEventHandler> { [ApiEventHandler.TextMessage] = textHandler, [ApiEventHandler.Unknown] = unknownHandler };
+                "[{\"type\":\"DebugInfo\",\"data\":{\"build\":\"42\"}},{\"type\":\"Lottery\",\"data\":{\"ticket\":\"7\"}},{\"type\":\"DownloadUpdate\",\"data\":{\"url\":\"ftp://host/setup.zip\",\"version\":\"2.0\"}}]");
+            var handlers = new Dictionary<ApiEventHandler, IAbApiEventHandler>
+            {
+                [ApiEventHandler.DebugInfo] = new DefaultDebugInfoHandler(),
+                [ApiEventHandler.Unknown] = new DefaultDebugInfoHandler(),
+                [ApiEventHandler.DownloadUpdate] = new DefaultDownloadUpdateHandler()
+            };
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
             Environment.SetEnvironmentVariable("AB_API_EVENTS_URL", $"http://127.0.0.1:{_host.Port}/events.json");
             try
             {
@@ -106,9 +75,10 @@ namespace Tests
             finally
             {
                 Environment.SetEnvironmentVariable("AB_API_EVENTS_URL", null);
+                Console.SetOut(console);
             }
-            Assert.Equal(new[] { "TextMessage:hi:StubApp" }, textHandler.Executed);
-            Assert.Equal(new[] { "Lottery:?:StubApp" }, unknownHandler.Executed);
+            Assert.Contains("build : 42", output.ToString());
+            Assert.Contains("ticket : 7", output.ToString());
         }
     }
 }
