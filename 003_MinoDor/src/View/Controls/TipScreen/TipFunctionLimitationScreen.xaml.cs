@@ -32,7 +32,8 @@ namespace MinoDor.View.Controls.TipScreen
         /// </summary>
         private void Instance_LanguageChanged(LanguageMeta newLanguage)
         {
-            OnPropertyChanged("ToolTipText");
+            OnPropertyChanged("DescriptionText");
+            OnPropertyChanged("DonationText");
             OnPropertyChanged(nameof(ImageUriToBindIntern));
         }
 
@@ -182,7 +183,7 @@ namespace MinoDor.View.Controls.TipScreen
         {
             if (dependencyObject is TipFunctionLimitationScreen tipFunctionLimitationScreen)
             {
-                tipFunctionLimitationScreen.OnPropertyChanged("ToolTipText");
+                tipFunctionLimitationScreen.OnPropertyChanged("DescriptionText");
                 tipFunctionLimitationScreen.OnPropertyChanged(nameof(AppInformation));
             }
         }

@@ -40,12 +40,13 @@ namespace MinoDor.View.Controls.TrialScreen
     }
 
     /// <summary>
-    /// Only Paragraph1Part1Text is re-raised on a language change; AdvantagesParagraph keeps its
-    /// old text until something else refreshes it.
+    /// The computed texts are not dependency properties, so bindings refresh them only when
+    /// their names are raised here.
     /// </summary>
     private void Instance_LanguageChanged(LanguageMeta newLanguage)
     {
       OnPropertyChanged("Paragraph1Part1Text");
+      OnPropertyChanged("AdvantagesParagraph");
     }
 
     public Language Language

@@ -81,7 +81,7 @@ namespace MinoDor.View.Controls.TrialScreen
         private void Instance_LanguageChanged(LanguageMeta newLanguage)
         {
             OnPropertyChanged("Paragraph1Part1Text");
-            OnPropertyChanged("BuyButtonText");
+            OnPropertyChanged("Paragraph1Part3Text");
             OnPropertyChanged("Buy2Text");
             
         }
