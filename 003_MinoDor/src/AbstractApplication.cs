@@ -248,6 +248,7 @@ namespace MinoDor
             if (SilentMode)
             {
                 Log.Info("Started in SilentMode.");
+                this.Shutdown();
                 return;
             }
 
