@@ -218,8 +218,9 @@ namespace PhotoSort.Helper
                                 break;
 
                             case ExifOrientation.MirrorHorizontalAndRotate270CCW:
+                                // Tag 5 (transposed): after the flip a turn by 270, where tag 7 turns by 90.
                                 flipMode = FlipMode.Horizontal;
-                                rotateMode = RotateMode.Rotate90;
+                                rotateMode = RotateMode.Rotate270;
                                 break;
 
                             case ExifOrientation.Rotate90CW:
