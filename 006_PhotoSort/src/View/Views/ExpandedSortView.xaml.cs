@@ -58,6 +58,9 @@ namespace PhotoSort.View.Views
             // An empty album leaves ActiveItem unchanged rather than calling First on no items.
             if (MainViewModel.Instance.ActiveAlbum.Images.Count > 0)
             {
+                // A first image that is already the active one raises no change, so it is shown here.
+                if (MainViewModel.Instance.SortViewModel.ActiveItem == MainViewModel.Instance.ActiveAlbum.Images.First())
+                    ExpandedSortView_PropertyChanged(MainViewModel.Instance.SortViewModel, new PropertyChangedEventArgs(nameof(SortViewModel.ActiveItem)));
                 MainViewModel.Instance.SortViewModel.ActiveItem = MainViewModel.Instance.ActiveAlbum.Images.First();
                 MainViewModel.Instance.ActiveAlbum.Images.First().IsSelected = true;
             }
@@ -75,7 +78,8 @@ namespace PhotoSort.View.Views
 
         private void ExpandedSortView_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "ActiveItem")
+            // A view that left the window (another view or album was shown) loads no more images.
+            if (e.PropertyName == "ActiveItem" && IsLoaded)
             {
                 // Assumes the sender is a SortViewModel; another sender would give null and throw
                 // on the next line.
@@ -92,7 +96,15 @@ namespace PhotoSort.View.Views
                             // Orientation is read before the image is shown; any read or decode
                             // failure falls through to the placeholder.
                             var orientation = ExifHelper.GetExifOrientation(sortViewModel.ActiveItem.FilePath);
-                            BigImage.Source = new BitmapImage(new Uri(sortViewModel.ActiveItem.FilePath));
+                            // Read at once and past the image cache, so the file stays free to be
+                            // rotated and a rotated file is shown anew.
+                            var bigImage = new BitmapImage();
+                            bigImage.BeginInit();
+                            bigImage.CacheOption = BitmapCacheOption.OnLoad;
+                            bigImage.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                            bigImage.UriSource = new Uri(sortViewModel.ActiveItem.FilePath);
+                            bigImage.EndInit();
+                            BigImage.Source = bigImage;
                             switch (orientation)
                             {
                                 case ExifOrientation.Rotate90CW:
