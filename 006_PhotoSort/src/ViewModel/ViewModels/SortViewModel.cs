@@ -372,6 +372,8 @@ namespace PhotoSort.ViewModel.ViewModels
                 }
                 if (!cancellationToken.IsCancellationRequested)
                 {
+                    // Images deleted while the import ran are not stored.
+                    imported = imported.Where(album.Images.Contains).ToList();
                     await Task.Run(() => savedAlbumsHelper.AddOrUpdateImages(imported));
                     savedAlbumsHelper.Save();
                 }
