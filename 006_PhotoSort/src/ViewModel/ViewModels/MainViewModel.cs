@@ -43,8 +43,6 @@ namespace PhotoSort.ViewModel.ViewModels
 
         public ObservableCollection<Album> Albums { get; } = new ObservableCollection<Album>();
 
-        public bool HasAlbums => Albums.Count > 0;
-
         public Album ActiveAlbum
         {
             get => _activeAlbum;
@@ -126,7 +124,6 @@ namespace PhotoSort.ViewModel.ViewModels
             OpenFaqCommand = new AsyncCommand(parameter => ShowPopup(new FAQPopup()));
             ShowTutorialCommand = new RelayCommand(parameter => new TutorialPopup { Owner = Application.Current.MainWindow }.ShowDialog());
 
-            Albums.CollectionChanged += (sender, e) => OnPropertyChanged(nameof(HasAlbums));
         }
 
         //##################

@@ -112,7 +112,6 @@ namespace PhotoSort.ViewModel.ViewModels
         public ICommand RotateRightCommand { get; }
         public ICommand ShowGridViewCommand { get; }
         public ICommand ShowExpandedViewCommand { get; }
-        public ICommand ToggleViewCommand { get; }
         public ICommand ImportFolderCommand { get; }
         public ICommand NextImageCommand { get; }
         public ICommand PreviousImageCommand { get; }
@@ -128,7 +127,6 @@ namespace PhotoSort.ViewModel.ViewModels
             RotateRightCommand = new AsyncCommand(parameter => Rotate(90, GetSelectedImages().ToList()));
             ShowGridViewCommand = new RelayCommand(parameter => ActiveView = new SortView());
             ShowExpandedViewCommand = new RelayCommand(parameter => ActiveView = new ExpandedSortView());
-            ToggleViewCommand = new RelayCommand(parameter => ActiveView = SortMode == SortMode.EXPANDED ? (UserControl)new SortView() : new ExpandedSortView());
             ImportFolderCommand = new AsyncCommand(parameter => ImportFolder());
             NextImageCommand = new RelayCommand(parameter => MoveActiveItem(1));
             PreviousImageCommand = new RelayCommand(parameter => MoveActiveItem(-1));
