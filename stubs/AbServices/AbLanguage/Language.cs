@@ -41,7 +41,7 @@ namespace AbLanguage
         }
 
         /// <summary>
-        /// Raised after another language has been loaded.
+        /// Raised when another language is loaded; the stand-in loads one language, at construction.
         /// </summary>
         public event LanguageChangedHandler LanguageChanged;
 
@@ -51,10 +51,10 @@ namespace AbLanguage
         public LanguageMeta SelectedLanguage { get; private set; }
 
         /// <summary>
-        /// Loads the given language (or the user's UI culture) with English underneath and replaces the texts loaded
-        /// before. A culture without a file falls back to English.
+        /// Loads the given language (or the user's UI culture) with English underneath. A culture without a file
+        /// falls back to English.
         /// </summary>
-        public void SetLanguage(string language)
+        private void SetLanguage(string language)
         {
             var cultureName = CultureHelper.IsCultureExist(language) ? language : CultureInfo.CurrentUICulture.Name;
             var folder = ApplicationPathHelper.GetLanguageFolderPath();
@@ -65,12 +65,6 @@ namespace AbLanguage
             }
 
             var resources = Application.Current?.Resources.MergedDictionaries;
-            foreach (var dictionary in _dictionaries)
-            {
-                resources?.Remove(dictionary);
-            }
-            _dictionaries.Clear();
-
             foreach (var name in cultureName == FallbackCulture ? new[] { FallbackCulture } : new[] { FallbackCulture, cultureName })
             {
                 var dictionary = Load(Path.Combine(folder, name + ".xaml"));
@@ -81,12 +75,7 @@ namespace AbLanguage
                 }
             }
 
-            var changed = SelectedLanguage != null && SelectedLanguage.CultureInfo.Name != cultureName;
             SelectedLanguage = new LanguageMeta(CultureInfo.GetCultureInfo(cultureName));
-            if (changed)
-            {
-                LanguageChanged?.Invoke(SelectedLanguage);
-            }
         }
 
         /// <summary>
