@@ -309,7 +309,7 @@ namespace PhotoSort.Helper
                 {
                     Id = Guid.Parse(reader.GetString(0)),
                     Name = reader.GetString(1),
-                    Color = new SolidColorBrush(ConvertStringToColor(reader.GetString(2) ))
+                    Color = (SolidColorBrush)new SolidColorBrush(ConvertStringToColor(reader.GetString(2) )).GetAsFrozen()
                 };
                 categories.Add(c);
             }

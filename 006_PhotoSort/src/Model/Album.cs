@@ -59,7 +59,8 @@ namespace PhotoSort.Model
             set => SetProperty(ref _categories, value);
         }
 
+        // Frozen, as are the loaded colours, so writes off the UI thread (MoveAlbum) can read them.
         public ObservableCollection<SolidColorBrush> AvailableColors { get; } =
-            new ObservableCollection<SolidColorBrush>(CategoryColors.Select(color => new SolidColorBrush(color)));
+            new ObservableCollection<SolidColorBrush>(CategoryColors.Select(color => (SolidColorBrush)new SolidColorBrush(color).GetAsFrozen()));
     }
 }
