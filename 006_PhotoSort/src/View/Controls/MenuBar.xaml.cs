@@ -13,6 +13,9 @@ namespace PhotoSort.View.Controls
 {
     public partial class MenuBar : UC.UserControl
     {
+        // Where the left button went down on a category, for DragCategory.
+        private Point? dragStart;
+
         //###############
         //# Constructor #
         //###############
@@ -79,13 +82,14 @@ namespace PhotoSort.View.Controls
         }
 
         /// <summary>
-        /// Starts a drag carrying the Category of the item under the mouse while the left button is
-        /// held. The type checks are exact, so subclasses of ListViewItem or AlbumCategoryButton
-        /// start no drag.
+        /// Starts a drag carrying the Category of the item under the mouse once it moved past the
+        /// drag distance with the left button held, so a click still assigns. The type checks are
+        /// exact, so subclasses of ListViewItem or AlbumCategoryButton start no drag.
         /// </summary>
         private void DragCategory(object sender, MouseEventArgs e)
         {
-            if (e.LeftButton == MouseButtonState.Pressed)
+            Vector moved = dragStart.HasValue ? e.GetPosition(null) - dragStart.Value : new Vector();
+            if (e.LeftButton == MouseButtonState.Pressed && (Math.Abs(moved.X) > SystemParameters.MinimumHorizontalDragDistance || Math.Abs(moved.Y) > SystemParameters.MinimumVerticalDragDistance))
             {
                 DependencyObject button = null;
                 Category Category = null;
@@ -110,11 +114,12 @@ namespace PhotoSort.View.Controls
         }
 
         /// <summary>
-        /// A drag starts here only when the sender is exactly a Button, and it carries that
-        /// button's DataContext as the Category.
+        /// Records the press point for DragCategory. A drag starts here only when the sender is
+        /// exactly a Button, and it carries that button's DataContext as the Category.
         /// </summary>
         private void DragCategoryOnMouseDown(object sender, MouseEventArgs e)
         {
+            dragStart = e.GetPosition(null);
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 DependencyObject button = null;
