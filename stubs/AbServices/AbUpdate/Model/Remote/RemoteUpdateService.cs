@@ -39,7 +39,8 @@ namespace AbUpdate.Model.Remote
         public async Task<bool> DownloadAsync(Uri updateUri, Action<UpdateDownloadEventArgs> callback)
         {
             var fileName = Path.GetFileName(updateUri.LocalPath);
-            var item = new DownloadItem(new DownloadItemData(updateUri, _downloadDirectory, string.IsNullOrEmpty(fileName) ? "update" : fileName, true));
+            // No resume: a file left by an earlier update under the same name is written anew.
+            var item = new DownloadItem(new DownloadItemData(updateUri, _downloadDirectory, string.IsNullOrEmpty(fileName) ? "update" : fileName, false));
             var destination = item.DownloadData.FileDestination;
             callback?.Invoke(new UpdateDownloadEventArgs(UpdateDownloadState.Downloading, destination));
 
