@@ -185,16 +185,16 @@ namespace PhotoSort.ViewModel.ViewModels
         }
 
         /// <summary>
-        /// The selected images of the active album; in the expanded view without a selection the
-        /// image shown.
+        /// The selected images of the active album that the filter shows; in the expanded view
+        /// without a selection the image shown.
         /// </summary>
         internal IEnumerable<ImageObject> GetSelectedImages()
         {
             var album = MainViewModel.Instance.ActiveAlbum;
             if (album == null)
                 return Enumerable.Empty<ImageObject>();
-            var selected = album.Images.Where(image => image.IsSelected).ToList();
-            if (selected.Count == 0 && ActiveItem != null && album.Images.Contains(ActiveItem))
+            var selected = album.Images.Where(image => image.IsSelected && IsShownByFilter(image)).ToList();
+            if (selected.Count == 0 && ActiveItem != null && album.Images.Contains(ActiveItem) && IsShownByFilter(ActiveItem))
                 selected.Add(ActiveItem);
             return selected;
         }
