@@ -315,9 +315,11 @@ namespace CytaLin
       {
         if (propertyInfo.PropertyType.Module != typeof(object).Module)
         {
-          // A null nested value is passed into the recursion, where o.GetType() throws, and the
-          // whole enumeration stops.
-          foreach (var str in GetPropertyInfos(propertyInfo.GetValue(o, null), type.Name))
+          // A null nested value has nothing to descend into.
+          var nested = propertyInfo.GetValue(o, null);
+          if (nested == null)
+            continue;
+          foreach (var str in GetPropertyInfos(nested, type.Name))
             yield return str;
         }
         else
