@@ -330,12 +330,12 @@ namespace MinoDor
             {
                 if (result.Exception != null)
                 {
-                    Log.Error($"");
+                    Log.Error("Update check failed", result.Exception);
                     return;
                 }
                 if (result.Result == null)
                 {
-                    Log.Error($"");
+                    Log.Error("Update check returned no result");
                     return;
                 }
 

@@ -99,8 +99,7 @@ namespace MinoDor.Helper
                     try
                     {
                         // An empty list means neither the report nor any log was found; no zip is
-                        // written then, and the result reflects whatever file already sits at
-                        // path.
+                        // written then, and the result is false even if an older file sits at path.
                         return ZipFiles(path, filesToZip, additionalFiles);
                     }
                     catch (Exception ex)
@@ -154,7 +153,7 @@ namespace MinoDor.Helper
                     }
                 }
             }
-            return File.Exists(destinationPath);
+            return filesToZip != null && filesToZip.Count > 0 && File.Exists(destinationPath);
         }
 
         /// <summary>

@@ -20,9 +20,11 @@ namespace MinoDor.Helper
                 }
                 
                 string title = Application.Current.TryFindResource("MinoDor.DefaultDownloadUpdateManuallyHandler.Title") as string;
-                // A missing resource gives null here, so title is never empty after this join; the
-                // check below catches a missing text.
-                title = programName + @" - " + title;
+                // A missing resource stays null, so the check below catches a missing title or text.
+                if (!string.IsNullOrWhiteSpace(title))
+                {
+                    title = programName + @" - " + title;
+                }
                 string text;
                 if (string.IsNullOrWhiteSpace(version))
                 {
@@ -67,7 +69,10 @@ namespace MinoDor.Helper
                 }
 
                 string title = Application.Current.TryFindResource("MinoDor.DefaultDownloadUpdateHandler.Title") as string;
-                title = programName + @" - " + title;
+                if (!string.IsNullOrWhiteSpace(title))
+                {
+                    title = programName + @" - " + title;
+                }
                 string text;
                 if (string.IsNullOrWhiteSpace(version))
                 {
