@@ -136,6 +136,7 @@ namespace AlbeLix.Helper
             if (key != null)
             {
                 var folder = key.GetValue("InstallLocation", null)?.ToString();
+                key.Dispose();
                 // Directory.Exists is false for null, so a missing InstallLocation falls through
                 // to the next lookup.
                 if (Directory.Exists(folder)) return folder;
@@ -151,6 +152,7 @@ namespace AlbeLix.Helper
                 if (key != null)
                 {
                     var folder = key.GetValue("InstallLocation", null)?.ToString();
+                    key.Dispose();
                     if (Directory.Exists(folder)) return folder;
                 }
             }
@@ -164,11 +166,12 @@ namespace AlbeLix.Helper
         /// </summary>
         private static RegistryKey GetProgramKey(RegistryView view, string id, bool write)
         {
-            RegistryKey rkLocalMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
-            RegistryKey uninstallRoot = rkLocalMachine.OpenSubKey(RegistryEntryUninstall, write);
-
-            var key = uninstallRoot?.OpenSubKey(id, write);
-            return key;
+            using (RegistryKey rkLocalMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
+            using (RegistryKey uninstallRoot = rkLocalMachine.OpenSubKey(RegistryEntryUninstall, write))
+            {
+                var key = uninstallRoot?.OpenSubKey(id, write);
+                return key;
+            }
         }
     }
 }
