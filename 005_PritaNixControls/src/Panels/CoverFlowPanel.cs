@@ -69,6 +69,10 @@ namespace PritaNix.Controls.Panels
             {
                 coverFlowPanel.FixPosition = (int) dependencyPropertyChangedEventArgs.NewValue;
             }
+            else if (dependencyPropertyChangedEventArgs.Property == ColumnsProperty)
+            {
+                coverFlowPanel.UpdateView();
+            }
         }
 
         /// <summary>
@@ -111,7 +115,7 @@ namespace PritaNix.Controls.Panels
         }
 
         public static readonly DependencyProperty ColumnsProperty = DependencyProperty.Register(
-            "Columns", typeof (int), typeof (CoverFlowPanel), new PropertyMetadata(default(int)));
+            "Columns", typeof (int), typeof (CoverFlowPanel), new PropertyMetadata(default(int), PropertyChangedCallback));
 
         public static readonly DependencyProperty SlideTimeProperty = DependencyProperty.Register(
             "SlideTime", typeof (double), typeof (CoverFlowPanel), new PropertyMetadata(default(double)));
@@ -344,15 +348,16 @@ namespace PritaNix.Controls.Panels
 
         private bool IsInEndPosition()
         {
-            return GetEndFull(this) && !(FixPosition < _canvas.Children.Count - 1);
+            return GetEndFull(this) && !(FixPosition < InternalIndex(_canvas.Children.Count - 1) - (Columns - 1));
         }
 
         /// <summary>
-        /// The widened first item is still visible only while the position is below Columns.
+        /// The widened first item is still visible only while the position is below Columns, and
+        /// only once there is a first item.
         /// </summary>
         private bool IsInStartFullPosition()
         {
-            return GetStartFull(this) && FixPosition < Columns;
+            return GetStartFull(this) && FixPosition < Columns && _canvas.Children.Count > 0;
         }
 
         /// <summary>
@@ -367,13 +372,14 @@ namespace PritaNix.Controls.Panels
         }
 
         /// <summary>
-        /// Example: last index 5, position 7 and a slot of 200 give 3 slots, so 600. Below 0 it is
-        /// clamped to 0.
+        /// The last item spans from its slot to the view's right edge. Example: 3 columns with
+        /// StartFull put index 5 at slot 7, so position 7 and a slot of 200 give 3 slots, so 600.
+        /// Below 0 it is clamped to 0.
         /// </summary>
         private double GetLastMaxWidth()
         {
-            int lastIndex = _canvas.Children.Count - 1;
-            int count = FixPosition - lastIndex + 1;
+            int lastIndex = InternalIndex(_canvas.Children.Count - 1);
+            int count = FixPosition - lastIndex + Columns;
             double maxWidth = (ActualWidth/Columns)*count;
             return Math.Max(0.0, maxWidth);
         }

@@ -282,7 +282,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
 
                 try
                 {
-                    var wait = new System.Threading.ManualResetEvent(false);
+                    using var wait = new System.Threading.ManualResetEvent(false);
 
                     // This replaces the window's DialogResult-based command. DialogResult can only
                     // be set on a modal window and would throw for a window opened with Show. The
@@ -432,7 +432,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
 
                 try
                 {
-                    var wait = new System.Threading.ManualResetEvent(false);
+                    using var wait = new System.Threading.ManualResetEvent(false);
 
                     // The handler runs from the window's Closed event on the UI thread, stores the
                     // value and wakes the waiting pool thread.
@@ -589,7 +589,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
 
                 try
                 {
-                    var wait = new System.Threading.ManualResetEvent(false);
+                    using var wait = new System.Threading.ManualResetEvent(false);
 
                     ReadyFunc handler = r =>
                     {
@@ -641,7 +641,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
 
                 try
                 {
-                    var wait = new System.Threading.ManualResetEvent(false);
+                    using var wait = new System.Threading.ManualResetEvent(false);
 
                     ReadyFunc handler = r =>
                     {
