@@ -80,6 +80,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TransposedOrientationFlipsThenTurnsBy270()
+        {
+            var path = SaveImage((ushort)ExifOrientation.MirrorHorizontalAndRotate270CCW);
+            using (var image = Image.Load<Rgba32>(path))
+            {
+                image.Mutate(ctx => ctx.RotateByExif(path));
+
+                // Transposed: the red left column of the stored pixels is the top row, not the bottom one.
+                Assert.Equal(2, image.Width);
+                Assert.Equal(Color.Red.ToPixel<Rgba32>(), image[1, 0]);
+                Assert.Equal(Color.Blue.ToPixel<Rgba32>(), image[1, 3]);
+            }
+        }
+
+        [Fact]
         public void OrientationIsUnknownWithoutExifOrWithInvalidTag()
         {
             Assert.Equal(ExifOrientation.Unknown, ExifHelper.GetExifOrientation(SaveImage(null)));

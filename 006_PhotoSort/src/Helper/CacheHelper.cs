@@ -9,8 +9,8 @@ namespace PhotoSort.Helper
     {
         /// <summary>
         /// Deletes the thumbnails of the album's images, and the cache subfolders left empty (the
-        /// cache folder itself stays). A thumbnail that another album still lists is kept, since images
-        /// with the same folder and file name share one thumbnail.
+        /// cache folder itself stays). A thumbnail that another album still lists is kept, since an
+        /// image imported into two albums shares one thumbnail.
         /// </summary>
         public static void DeleteAlbumCache(string cacheFolder, Album album)
         {

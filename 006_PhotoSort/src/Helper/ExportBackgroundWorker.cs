@@ -38,6 +38,12 @@ namespace PhotoSort.Helper
         private readonly Album album;
         private readonly Category category;
         private readonly BackgroundWorker worker;
+        /// <summary>
+        /// The files this run copied, and whether the album folder was there before it; a cancel
+        /// removes only this run's output.
+        /// </summary>
+        private readonly List<string> exportedFiles = new List<string>();
+        private bool albumFolderExisted;
 
 
         /// <summary>
@@ -98,6 +104,7 @@ namespace PhotoSort.Helper
                 Directory.CreateDirectory(this.baseFolder);
             // check if album folder exists
             var albumFolder = Path.Combine(this.baseFolder, this.album.Name);
+            this.albumFolderExisted = Directory.Exists(albumFolder);
             if (!Directory.Exists(albumFolder))
                 Directory.CreateDirectory(albumFolder);
 
@@ -115,11 +122,10 @@ namespace PhotoSort.Helper
             int count = categorizedImages.Count.ToString().Length < 4 ? 3 : categorizedImages.Count.ToString().Length;
             for (int i = 0; i < categorizedImages.Count; i++)
             {
-                // Cancelling deletes the whole album folder, including output from earlier exports
-                // into it.
+                // Cancelling deletes this run's output; earlier exports into the album folder stay.
                 if (this.worker.CancellationPending)
                 {
-                    Directory.Delete(albumFolder, true);
+                    DeleteExportedOutput(albumFolder);
                     e.Cancel = true;
                     return;
                 }
@@ -155,6 +161,7 @@ namespace PhotoSort.Helper
                 Directory.CreateDirectory(this.baseFolder);
             // check if album folder exists
             var albumFolder = Path.Combine(this.baseFolder, this.album.Name);
+            this.albumFolderExisted = Directory.Exists(albumFolder);
 
             // Creation failure is reported to the user on the UI thread and the export ends
             // without setting Cancel, so completion reports "not canceled".
@@ -216,7 +223,7 @@ namespace PhotoSort.Helper
                 // cancellation is honoured.
                 if (this.worker.CancellationPending)
                 {
-                    Directory.Delete(albumFolder, true);
+                    DeleteExportedOutput(albumFolder);
                     e.Cancel = true;
                     return;
                 }
@@ -240,6 +247,7 @@ namespace PhotoSort.Helper
                 Directory.CreateDirectory(this.baseFolder);
             // check if album folder exists
             var albumFolder = Path.Combine(this.baseFolder, this.album.Name);
+            this.albumFolderExisted = Directory.Exists(albumFolder);
 
             if (!Directory.Exists(albumFolder))
             {
@@ -307,9 +315,8 @@ namespace PhotoSort.Helper
                     fileCounter++;
                     if (this.worker.CancellationPending)
                     {
-                        // Cancel during the favorites phase removes only the favorites folder;
-                        // later phases remove the whole album folder.
-                        Directory.Delete(favoriteFolder, true);
+                        // Cancel removes only what this run copied, or the album folder it created.
+                        DeleteExportedOutput(albumFolder);
                         e.Cancel = true;
                         return;
                     }
@@ -322,7 +329,7 @@ namespace PhotoSort.Helper
             {
                 if (this.worker.CancellationPending)
                 {
-                    Directory.Delete(albumFolder, true);
+                    DeleteExportedOutput(albumFolder);
                     e.Cancel = true;
                     return;
                 }
@@ -350,7 +357,7 @@ namespace PhotoSort.Helper
                     }
                     if (this.worker.CancellationPending)
                     {
-                        Directory.Delete(albumFolder, true);
+                        DeleteExportedOutput(albumFolder);
                         e.Cancel = true;
                         return;
                     }
@@ -374,7 +381,31 @@ namespace PhotoSort.Helper
 
         private void WorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A failure inside the export work is logged and shown like a failed album folder.
+            if (e.Error != null)
+            {
+                AbstractApplication.Log.Error("Export failed:", e.Error);
+                MainViewModel.Instance.PopupVisibility = Visibility.Visible;
+                AbMessageBox
+                    .ShowInternalAsync(new MessagePopup() { Title = (string)Application.Current.Resources["PhotoSort.Popup.ExportError.Title"], Message = (string)Application.Current.Resources["PhotoSort.Popup.ExportError.Text"] }
+                        , null, MessageBoxButton.OK, null, null, null, null, false, null, false)
+                    .ContinueWith((t) => Application.Current.Dispatcher.Invoke(() => MainViewModel.Instance.PopupVisibility = Visibility.Collapsed));
+            }
             this.ExportFinished(e.Cancelled);
+        }
+
+        /// <summary>
+        /// Removes the album folder when this run created it, else only the files this run copied.
+        /// </summary>
+        private void DeleteExportedOutput(string albumFolder)
+        {
+            if (!this.albumFolderExisted)
+            {
+                Directory.Delete(albumFolder, true);
+                return;
+            }
+            foreach (var file in this.exportedFiles)
+                File.Delete(file);
         }
 
         /// <summary>
@@ -440,6 +471,7 @@ namespace PhotoSort.Helper
             try
             {
                 File.Copy(image.FilePath, target, true);
+                this.exportedFiles.Add(target);
                 return true;
             }
             catch (Exception e)

@@ -36,14 +36,13 @@ namespace PhotoSort.Helper
 
         public static void SelectAllItems(ListView list)
         {
-            // Index -1 applies the state to every item; mask 2 selects the selected-state bit,
-            // value 2 sets it.
-            SetItemState(list, -1, 2, 2);
+            // A WPF ListView has no native window that LVM_SETITEMSTATE could reach, so its own
+            // selection is used.
+            list.SelectAll();
         }
         public static void DeselectAllItems(ListView list)
         {
-            // Same mask with value 0 clears the selected state on every item.
-            SetItemState(list, -1, 2, 0);
+            list.UnselectAll();
         }
         public static void SetItemState(ListView list, int itemIndex, int mask, int value)
         {

@@ -29,9 +29,9 @@ namespace PhotoSort.Helper
         public const int CURRENT_DATABASE_REVISION = 1;
 
         /// <summary>
-        /// Returns an opened connection, or the unopened (or null) one if anything throws, since
-        /// the exception is only logged. A null path falls back to database.sqlite relative to the
-        /// working directory.
+        /// Returns an opened connection; if anything throws, the exception is logged, the
+        /// connection disposed and the exception thrown on. A null path falls back to
+        /// database.sqlite relative to the working directory.
         /// </summary>
         public static SQLiteConnection Connect(String DBPath)
         {
@@ -70,6 +70,8 @@ namespace PhotoSort.Helper
             catch (Exception ex)
             {
                 MinoDor.AbstractApplication.Log.Error("Could not connect to Database", ex);
+                conn?.Dispose();
+                throw;
             }
             return conn;
 
@@ -133,7 +135,7 @@ namespace PhotoSort.Helper
         // LOAD DATABASE
         public static SavedAlbums LoadDB(string dbPath)
         {
-            SQLiteConnection conn = Connect(dbPath);
+            using SQLiteConnection conn = Connect(dbPath);
 
             SavedAlbums savedAlbums = new SavedAlbums();
             // Throws if LastChanged is missing or not in the exact ISO format, because
@@ -222,10 +224,10 @@ namespace PhotoSort.Helper
         private static List<Album> GetAlbums(SQLiteConnection conn)
         {
             List<Album> albums = new List<Album>();
-            SQLiteCommand command = conn.CreateCommand();
+            using SQLiteCommand command = conn.CreateCommand();
             command.CommandText = "SELECT id,name,isSelected,orderNumber FROM Album";
 
-            SQLiteDataReader reader = command.ExecuteReader();
+            using SQLiteDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
                 Album a = new Album();
@@ -245,7 +247,7 @@ namespace PhotoSort.Helper
         /// <summary>
         /// Removes the album, its images, its categories and the category links of the categories
         /// currently in album.Categories. Links of categories that exist only in the database are
-        /// not removed. The last-change stamp is updated even when a delete failed.
+        /// not removed. A failed delete is logged and thrown on, without a new last-change stamp.
         /// </summary>
         public static void DeleteAlbum(Album album, SQLiteConnection conn)
         {
@@ -276,6 +278,7 @@ namespace PhotoSort.Helper
             catch (Exception ex)
             {
                 Console.WriteLine("coud not delete album" + ex.Message);
+                throw;
             }
             UpdateDBLastChange(conn);
         }
@@ -298,11 +301,11 @@ namespace PhotoSort.Helper
         public static ObservableCollection<Model.Category> GetCategories(Album album, SQLiteConnection conn)
         {
             ObservableCollection<Model.Category> categories = new ObservableCollection<Model.Category>();
-            SQLiteCommand command = conn.CreateCommand();
+            using SQLiteCommand command = conn.CreateCommand();
             command.CommandText = "SELECT id,name,color FROM Category where albumID=@albumID";
             command.Parameters.AddWithValue("@albumID", album.Id.ToString());
 
-            SQLiteDataReader reader = command.ExecuteReader();
+            using SQLiteDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
                 Model.Category c = new Model.Category
@@ -348,11 +351,11 @@ namespace PhotoSort.Helper
         /// </summary>
         public static string GetGeneralInfo(string key, SQLiteConnection conn)
         {
-            SQLiteCommand command = conn.CreateCommand();
+            using SQLiteCommand command = conn.CreateCommand();
             command.CommandText = "SELECT key,value FROM GeneralInfo where key = @key";
             command.Parameters.AddWithValue("@key", key ?? string.Empty);
 
-            SQLiteDataReader reader = command.ExecuteReader();
+            using SQLiteDataReader reader = command.ExecuteReader();
             string value = string.Empty;
             while (reader.Read())
             {
@@ -514,11 +517,11 @@ namespace PhotoSort.Helper
         public static ObservableCollection<Model.Category> GetAssociatedCategoriesForImage(ImageObject i, ObservableCollection<Model.Category> categories, SQLiteConnection conn)
         {
             ObservableCollection<Model.Category> associatedCategories = new ObservableCollection<Model.Category>();
-            SQLiteCommand command = conn.CreateCommand();
+            using SQLiteCommand command = conn.CreateCommand();
             command.CommandText = "SELECT categoryID FROM ImageCategoryAssoc where imageID=@imageID";
             command.Parameters.AddWithValue("@imageID", i.Id.ToString());
 
-            SQLiteDataReader reader = command.ExecuteReader();
+            using SQLiteDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
                 string categoryID = reader.GetString(0);

@@ -79,8 +79,8 @@ namespace PhotoSort.Helper
 
 
                     // Every write method opens its own connection under the lock and closes it; an
-                    // exception skips Close and is only logged.
-                    var connection = SQLite.Connect(this.dbPath);
+                    // exception is only logged, and the connection is disposed all the same.
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     connection.Close();
                 }
@@ -97,7 +97,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.AddUpdateAlbum(album, connection);
                     connection.Close();
                 }
@@ -114,7 +114,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.DeleteAlbum(album, connection);
                     connection.Close();
                     // The cache is removed only after the database delete succeeded, since a throw
@@ -134,7 +134,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.DeleteImage(image, connection);
                     connection.Close();
                 }
@@ -151,7 +151,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     SQLite.AddUpdateCategory(category, album, connection);
                     connection.Close();
@@ -169,7 +169,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     SQLite.DeleteCategory(category, connection);
                     connection.Close();
@@ -191,7 +191,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     // A snapshot copy so changes to the album list during the write do not break
                     // the enumeration.
@@ -199,11 +199,12 @@ namespace PhotoSort.Helper
                     foreach (Album item in list)
                     {
                         SQLite.AddUpdateAlbum(item, connection);
-                        foreach (var category in item.Categories)
+                        // An album without a category or image list is written without it.
+                        foreach (var category in item.Categories ?? Enumerable.Empty<Category>())
                         {
                             SQLite.AddUpdateCategory(category, item, connection);
                         }
-                        foreach (var image in item.Images)
+                        foreach (var image in item.Images ?? Enumerable.Empty<ImageObject>())
                         {
                             SQLite.AddUpdateImage(image, item, connection);
                         }
@@ -223,7 +224,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     SQLite.AddUpdateAlbum(album, connection);
                     connection.Close();
@@ -241,7 +242,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     // The image is stored under its own AssociatedAlbum.
                     SQLite.AddUpdateImage(image, image.AssociatedAlbum, connection);
@@ -260,7 +261,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     SQLite.AddUpdateAlbum(album, connection);
                     connection.Close();
@@ -282,7 +283,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     foreach (var image in images)
                     {
@@ -303,7 +304,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     foreach (var image in images)
                     {
@@ -324,7 +325,7 @@ namespace PhotoSort.Helper
             {
                 try
                 {
-                    var connection = SQLite.Connect(this.dbPath);
+                    using var connection = SQLite.Connect(this.dbPath);
                     SQLite.UpdateDBLastChange(connection);
                     foreach (var image in images)
                     {

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Threading.Tasks;
@@ -54,11 +56,12 @@ namespace PhotoSort.Helper
                         string toSaveImagepath = string.Empty;
 
                         string basePath = App.Settings.CacheFolder;
-                        string foldername = new DirectoryInfo(Path.GetDirectoryName(imagePath)).Name;
+                        // The subfolder name ends in a short hash of the source folder's full path,
+                        // so a\x\1.jpg and b\x\1.jpg get thumbnails of their own, e.g.
+                        // cache\x_1A2B3C4D\thumb_1.jpg.
+                        string sourceFolder = Path.GetFullPath(Path.GetDirectoryName(imagePath));
+                        string foldername = new DirectoryInfo(sourceFolder).Name + "_" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(sourceFolder))).Substring(0, 8);
                         string filename = Path.GetFileName(imagePath);
-                        // Images with the same file name in different folders that share a folder
-                        // name map to the same thumbnail, e.g. a\x\1.jpg and b\x\1.jpg both give
-                        // cache\x\thumb_1.jpg.
                         toSaveImagepath = Path.Combine(basePath, foldername, "thumb_" + filename);
 
                         if (!Directory.Exists(Path.Combine(basePath, foldername)))
@@ -97,8 +100,12 @@ namespace PhotoSort.Helper
                     bi.CacheOption = BitmapCacheOption.OnLoad;
                     if (String.IsNullOrEmpty(image.ThumbnailPath) || forceReload || image.ForceReload)
                     {
+                        // A forced reload also skips the reuse of the loaded thumbnail below.
                         if (image.ForceReload)
+                        {
                             image.ForceReload = false;
+                            forceReload = true;
+                        }
                         bi.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                     }
                     else

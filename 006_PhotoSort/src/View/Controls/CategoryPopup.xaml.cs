@@ -181,13 +181,11 @@ namespace PhotoSort.View.Controls
             throw new ArgumentException( (String)Application.Current.Resources["PhotoSort.Popup.Validation.CategoryName.Exists"] );
           }
         }
-        if( !isEditable )
+        // Duplicates are matched on the name as it is saved, spaces trimmed, ignoring case, so
+        // " Beach" clashes with "beach"; an edited category is not matched with itself.
+        if( MainViewModel.Instance.ActiveAlbum.Categories.Any( x => x != NewCategory && x.Name.Equals( categoryNameValue.Trim( ' ' ), StringComparison.OrdinalIgnoreCase ) ) )
         {
-          // Duplicates are matched ignoring case, so "Beach" clashes with "beach".
-          if( MainViewModel.Instance.ActiveAlbum.Categories.Any( x => x.Name.Equals( categoryNameValue, StringComparison.OrdinalIgnoreCase ) ) )
-          {
-            throw new ArgumentException( (String)Application.Current.Resources["PhotoSort.Popup.Validation.CategoryName.Exists"] );
-          }
+          throw new ArgumentException( (String)Application.Current.Resources["PhotoSort.Popup.Validation.CategoryName.Exists"] );
         }
       }
       // Runs even when not dirty, so a preloaded name is still checked.

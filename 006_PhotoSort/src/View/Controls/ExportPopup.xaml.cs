@@ -95,8 +95,8 @@ namespace PhotoSort.View.Controls
             {
                 ShowNewFolderButton = true
             };
-            dialog.ShowDialog();
-            return dialog.SelectedPath;
+            // A cancelled dialog keeps the current output folder.
+            return dialog.ShowDialog() == true ? dialog.SelectedPath : OutputPath;
         }
         #endregion
 

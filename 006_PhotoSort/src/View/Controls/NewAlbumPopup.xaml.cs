@@ -84,13 +84,10 @@ namespace PhotoSort.View.Controls
                     throw new ArgumentException(
                         (string)Application.Current.Resources["PhotoSort.Popup.Validation.AlbumName.Empty"]);
                 // The duplicate check uses ordinal, case-sensitive Equals. Example: with "Trips"
-                // existing, "trips" passes.
-                if (IsDirty && MainViewModel.Instance.Albums.Any(x => x.Name.Equals(value)))
+                // existing, "trips" passes. An edited album is not matched with itself.
+                if (IsDirty && MainViewModel.Instance.Albums.Any(x => x != Album && x.Name.Equals(value)))
                     throw new ArgumentException(
                         (string)Application.Current.Resources["PhotoSort.Popup.Validation.AlbumName.Exists"]);
-
-                _albumName = value;
-                InvokePropertyChanged();
                 // A null name skips the character check.
                 if (value != null)
                 {
@@ -106,6 +103,9 @@ namespace PhotoSort.View.Controls
                         }
                     }
                 }
+
+                _albumName = value;
+                InvokePropertyChanged();
             }
         }
 

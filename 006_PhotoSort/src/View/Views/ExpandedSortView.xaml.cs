@@ -68,10 +68,14 @@ namespace PhotoSort.View.Views
 
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // A view that leaves the window loses its inherited MainViewModel and unsubscribes, so
+            // it is not kept alive by the view model; it subscribes again when it comes back.
+            if (e.OldValue is MainViewModel oldViewModel)
+            {
+                oldViewModel.SortViewModel.PropertyChanged -= ExpandedSortView_PropertyChanged;
+            }
             if (e.NewValue is MainViewModel mainViewModel)
             {
-                // Subscribes on every new MainViewModel without unsubscribing from the previous
-                // one.
                 mainViewModel.SortViewModel.PropertyChanged += ExpandedSortView_PropertyChanged;
             }
         }

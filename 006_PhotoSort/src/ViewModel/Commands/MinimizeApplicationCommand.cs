@@ -13,8 +13,16 @@ namespace PhotoSort.ViewModel.Commands
     public void Execute(object parameter)
     {
       // Raising CanExecuteChanged after minimizing lets bound controls disable themselves, since
-      // CanExecute is false while minimized.
+      // CanExecute is false while minimized. A restore from the taskbar happens outside this
+      // command, so every later change of the window state raises it as well.
+      Application.Current.MainWindow.StateChanged -= MainWindowStateChanged;
+      Application.Current.MainWindow.StateChanged += MainWindowStateChanged;
       Application.Current.MainWindow.WindowState = WindowState.Minimized;
+      CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    private void MainWindowStateChanged(object sender, EventArgs e)
+    {
       CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
