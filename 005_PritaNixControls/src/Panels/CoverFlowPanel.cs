@@ -123,11 +123,7 @@ namespace PritaNix.Controls.Panels
         public int Columns
         {
             get { return (int) GetValue(ColumnsProperty); }
-            set
-            {
-                SetValue(ColumnsProperty, value);
-                UpdateView();
-            }
+            set { SetValue(ColumnsProperty, value); }
         }
 
         public double SlideTime
@@ -155,7 +151,7 @@ namespace PritaNix.Controls.Panels
             SetLeft(_stopPositionDummy, 0.0);
             Children.Add(_stopPositionDummy);
 
-            // This must come after the dummies exist, because the Columns setter calls UpdateView.
+            // This must come after the dummies exist, because a change of Columns calls UpdateView.
             Columns = 2;
             SlideTime = 0.3;
             VerticalAlignment = VerticalAlignment.Stretch;
