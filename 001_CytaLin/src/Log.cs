@@ -283,7 +283,7 @@ namespace CytaLin
         return;
       }
       // Log other values of app information
-      foreach (var str in GetPropertyInfos(_appInformation))
+      foreach (var str in GetPropertyLines(_appInformation))
       {
         Info(str);
       }
@@ -307,7 +307,7 @@ namespace CytaLin
     /// prints "AppInformation.Sub.Name: x". Only the immediate parent type name is prefixed, not
     /// the full path.
     /// </summary>
-    IEnumerable<string> GetPropertyInfos(object o, string parent = null)
+    IEnumerable<string> GetPropertyLines(object o, string parent = null)
     {
       var type = o.GetType();
       var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
@@ -319,7 +319,7 @@ namespace CytaLin
           var nested = propertyInfo.GetValue(o, null);
           if (nested == null)
             continue;
-          foreach (var str in GetPropertyInfos(nested, type.Name))
+          foreach (var str in GetPropertyLines(nested, type.Name))
             yield return str;
         }
         else
@@ -333,11 +333,11 @@ namespace CytaLin
           var v = propertyInfo.GetValue(o, null);
           // Null values print as an empty string after the colon.
           var s = v != null ? v.ToString() : "";
-          var s2 = type.Name + "." + propertyInfo.Name + ": " + s;
+          var line = type.Name + "." + propertyInfo.Name + ": " + s;
           if (string.IsNullOrWhiteSpace(parent))
-            yield return s2;
+            yield return line;
           else
-            yield return parent + "." + s2;
+            yield return parent + "." + line;
         }
       }
     }

@@ -51,12 +51,12 @@ namespace CytaLin.Models.Logger.Appender
       var bufferedItems = this.GetBufferedItems();
       foreach (var bufferedLogLine in bufferedItems)
       {
-        using (StringWriter specialTextWriter = new StringWriter())
+        using (StringWriter stringWriter = new StringWriter())
         {
           // Events are formatted on read with the appender's Layout, so a Layout must be assigned
           // before calling this.
-          this.Layout.Format(specialTextWriter, bufferedLogLine);
-          bufferedItemsStringList.Add(specialTextWriter.ToString());
+          this.Layout.Format(stringWriter, bufferedLogLine);
+          bufferedItemsStringList.Add(stringWriter.ToString());
         }
       }
 
