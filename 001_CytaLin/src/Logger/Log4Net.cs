@@ -196,13 +196,13 @@ namespace CytaLin.Logger
     {
       // MinimalLock opens the file only for each write, so other processes can read or move it
       // between writes. Lock restores the exclusive handle.
-      this.Restart(new FileAppender.MinimalLock(){});
+      this.Restart(new FileAppender.MinimalLock());
       _isUnlocked = true;
     }
 
     public void Lock()
     {
-      this.Restart(new FileAppender.ExclusiveLock(){});
+      this.Restart(new FileAppender.ExclusiveLock());
       _isUnlocked = false;
     }
 
