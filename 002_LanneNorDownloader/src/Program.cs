@@ -23,19 +23,19 @@ namespace LanneNor.Downloader
                                     "Test1.part", true);
 
             var item = new DownloadItem(data);
-            var d = new DownloadManager();
-            d.DownloadItems.Add(item);
-            d.DownloadItems.Add(item2);
-            d.DownloadAsync();        
+            var downloadManager = new DownloadManager();
+            downloadManager.DownloadItems.Add(item);
+            downloadManager.DownloadItems.Add(item2);
+            downloadManager.DownloadAsync();        
             // Polls the batch state once per second; the loop ends only on Finished, UnknownError or
             // FileNotFound, so any other state keeps it waiting with no timeout.
-            while (d.State.State != DownloadState.Finished && d.State.State != DownloadState.UnknownError && d.State.State != DownloadState.FileNotFound)
+            while (downloadManager.State.State != DownloadState.Finished && downloadManager.State.State != DownloadState.UnknownError && downloadManager.State.State != DownloadState.FileNotFound)
             {
                 System.Threading.Thread.Sleep(1000);
             }
 
             // Stops the manager after the loop, waiting up to 100 for it.
-            d.StopAndWait(100);
+            downloadManager.StopAndWait(100);
 
 
         }
