@@ -500,14 +500,14 @@ namespace MinoDor
 
                 if (primaryMonitor != null)
                 {
-                    Rect? newWindow = MonitorHelper.GetCenteredAppRectInMonitor(primaryMonitor, width, height);
+                    Rect? newWindowCoordinates = MonitorHelper.GetCenteredAppRectInMonitor(primaryMonitor, width, height);
 
-                    if (newWindow != null)
+                    if (newWindowCoordinates != null)
                     {
-                        window.Left = newWindow.Value.Left;
-                        window.Top = newWindow.Value.Top;
-                        window.Width = newWindow.Value.Width;
-                        window.Height = newWindow.Value.Height;
+                        window.Left = newWindowCoordinates.Value.Left;
+                        window.Top = newWindowCoordinates.Value.Top;
+                        window.Width = newWindowCoordinates.Value.Width;
+                        window.Height = newWindowCoordinates.Value.Height;
                     }
                 }
             }

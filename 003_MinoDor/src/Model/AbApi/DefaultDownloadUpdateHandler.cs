@@ -207,9 +207,9 @@ namespace MinoDor.Model.AbApi
                         }
                     }
                 }
-                catch (IOException ide)
+                catch (IOException ioe)
                 {
-                    this.Logger?.Error("Error while validating unzipped download. Message: " + ide.Message);
+                    this.Logger?.Error("Error while validating unzipped download. Message: " + ioe.Message);
                     valid = false;
                 }
 

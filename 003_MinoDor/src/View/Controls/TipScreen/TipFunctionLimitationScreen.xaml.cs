@@ -146,14 +146,14 @@ namespace MinoDor.View.Controls.TipScreen
         {
             if (dependencyObject is TipFunctionLimitationScreen && dependencyPropertyChangedEventArgs.NewValue is bool)
             {
-                var controlsTipDataTipScreen = (TipFunctionLimitationScreen) dependencyObject;
+                var tipFunctionLimitationScreen = (TipFunctionLimitationScreen) dependencyObject;
                 if ((bool) dependencyPropertyChangedEventArgs.NewValue)
                 {
-                    controlsTipDataTipScreen.Header.TextWrapping = TextWrapping.NoWrap;
+                    tipFunctionLimitationScreen.Header.TextWrapping = TextWrapping.NoWrap;
                 }
                 else
                 {
-                    controlsTipDataTipScreen.Header.TextWrapping = TextWrapping.Wrap;
+                    tipFunctionLimitationScreen.Header.TextWrapping = TextWrapping.Wrap;
                 }
             }
         }

@@ -343,20 +343,20 @@ namespace MinoDor.View.Controls.TrialScreen
                 var width = double.NaN;
                 // Only the subtitle that matches FirstTimeDiscount is measured, since the other
                 // one is the one not shown.
-                var minSubVisibleMaxWidth = FirstTimeDiscount ? SubtitleWithDiscount : SubtitleWithoutDiscount;
+                var visibleSubtitle = FirstTimeDiscount ? SubtitleWithDiscount : SubtitleWithoutDiscount;
                 var titleTextWrapping = Title.TextWrapping;
-                var subTitleTextWrapping = minSubVisibleMaxWidth.TextWrapping;
+                var subTitleTextWrapping = visibleSubtitle.TextWrapping;
                 
                 // Wrapping is turned off just for the measuring pass so DesiredSize gives the full
                 // single-line width, and the original wrapping is put back right after.
                 Title.TextWrapping = TextWrapping.NoWrap;
-                minSubVisibleMaxWidth.TextWrapping = TextWrapping.NoWrap;
+                visibleSubtitle.TextWrapping = TextWrapping.NoWrap;
                 
                 Title.Measure(new Size(
                     Double.PositiveInfinity, 
                     Double.PositiveInfinity));
                 
-                minSubVisibleMaxWidth.Measure(new Size(
+                visibleSubtitle.Measure(new Size(
                     Double.PositiveInfinity, 
                     Double.PositiveInfinity));
                 
@@ -370,10 +370,10 @@ namespace MinoDor.View.Controls.TrialScreen
                 }
 
                 var titleWidth = Title.DesiredSize.Width + Title.Margin.Left + Title.Margin.Right;
-                var subTitleWidth = minSubVisibleMaxWidth.DesiredSize.Width + minSubVisibleMaxWidth.Margin.Left + minSubVisibleMaxWidth.Margin.Right;
+                var subTitleWidth = visibleSubtitle.DesiredSize.Width + visibleSubtitle.Margin.Left + visibleSubtitle.Margin.Right;
                 
                 Title.TextWrapping = titleTextWrapping;
-                minSubVisibleMaxWidth.TextWrapping = subTitleTextWrapping;
+                visibleSubtitle.TextWrapping = subTitleTextWrapping;
 
                 // The width is only changed when both texts fit in the available room; otherwise
                 // the texts wrap inside the current layout.
@@ -384,7 +384,7 @@ namespace MinoDor.View.Controls.TrialScreen
                     var expectedHeaderWidth = titleWidth + Title.Margin.Left + Title.Margin.Right + ComputerImage.ActualWidth + ComputerImage.Margin.Left + ComputerImage.Margin.Right;
                     if (titleWidth < subTitleWidth)
                     {
-                        expectedHeaderWidth = subTitleWidth + minSubVisibleMaxWidth.Margin.Left + minSubVisibleMaxWidth.Margin.Right +
+                        expectedHeaderWidth = subTitleWidth + visibleSubtitle.Margin.Left + visibleSubtitle.Margin.Right +
                                               ComputerImage.ActualWidth + ComputerImage.Margin.Left + ComputerImage.Margin.Right;
                     }
 

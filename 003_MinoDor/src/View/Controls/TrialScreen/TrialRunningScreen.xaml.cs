@@ -121,7 +121,7 @@ namespace MinoDor.View.Controls.TrialScreen
             {
                 // The resource is looked up on the application, not on this control, so
                 // dictionaries merged only into the local tree are not seen here.
-                var lp1p2 = Application.Current?.TryFindResource("MinoDor.TrialRunningScreen.AdditionalText") as string;
+                var text = Application.Current?.TryFindResource("MinoDor.TrialRunningScreen.AdditionalText") as string;
                 
                 // A non-empty AdditionalText always overrides the resource text.
                 if (!string.IsNullOrEmpty(AdditionalText))
@@ -129,9 +129,9 @@ namespace MinoDor.View.Controls.TrialScreen
                     return AdditionalText;
                 }
                 
-                if (!string.IsNullOrEmpty(lp1p2))
+                if (!string.IsNullOrEmpty(text))
                 {
-                    return lp1p2;
+                    return text;
                 }
 
                 return string.Empty;
@@ -142,16 +142,16 @@ namespace MinoDor.View.Controls.TrialScreen
         {
             get
             {
-                var lp1p2 = TryFindResource("MinoDor.TrialRunningScreen.Buy1") as string;
+                var text = TryFindResource("MinoDor.TrialRunningScreen.Buy1") as string;
                 
                 // A Price of 0 or less switches to the Buy2 text, which takes no price.
-                if (!string.IsNullOrEmpty(lp1p2) && Price > 0)
+                if (!string.IsNullOrEmpty(text) && Price > 0)
                 {
                     // The price is inserted as de-DE currency, so 19.9 becomes "19,90 €"; the
                     // second Format only matters if the resource text still holds a placeholder
                     // after the first one.
-                    lp1p2 = String.Format(lp1p2, Price.ToString("C", new CultureInfo("de-DE")));
-                    return String.Format(lp1p2, Price);
+                    text = String.Format(text, Price.ToString("C", new CultureInfo("de-DE")));
+                    return String.Format(text, Price);
                 }
 
                 return TryFindResource("MinoDor.TrialRunningScreen.Buy2") as string;
