@@ -621,7 +621,7 @@ namespace MinoDor
                 this.StoreWindowSizeAndPosition(sender as Window);
 
                 //show tip screen (if enabled)
-                if ((bool)AppInformation.Features.TipScreen)
+                if (AppInformation.Features.TipScreen)
                 {
                     this.ShowTipScreen();
                 }

@@ -30,8 +30,7 @@ namespace MinoDor.Model.AbApi
         {
             var jObject = Data.Data;
             var url = (string)jObject["url"];
-            var version = (string)jObject["version"];
-            _version = version;
+            _version = (string)jObject["version"];
             _appName = Data.AppName;
             _downloadDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Obrotia", _appName, "Download");
             if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))

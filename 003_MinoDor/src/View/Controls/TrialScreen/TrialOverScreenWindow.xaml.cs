@@ -59,7 +59,7 @@ namespace MinoDor.View.Controls.TrialScreen
 
             // A null parameter gives a null Language, which leaves the control without
             // language-change updates.
-            TrialOverScreen.Language = parameter?.Language ?? null;
+            TrialOverScreen.Language = parameter?.Language;
         }
 
         private void TrialOverScreen_OnLoaded(object sender, RoutedEventArgs e)
