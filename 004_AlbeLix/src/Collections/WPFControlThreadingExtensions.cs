@@ -10,14 +10,14 @@ namespace AlbeLix.Collections
     public static class WPFControlThreadingExtensions
     {
         // Check to see if you need to invoke, and then do it.
-		public static void InvokeIfRequired(this Dispatcher disp, System.Action dotIt, DispatcherPriority priority)
+		public static void InvokeIfRequired(this Dispatcher disp, System.Action action, DispatcherPriority priority)
         {
             // If calling thread isn't the dispatcher thread
             if (!disp.Thread.Equals(Thread.CurrentThread))
                 // Invoke this extension again, this time from the proper thread.
-                disp.Invoke(priority, dotIt);
+                disp.Invoke(priority, action);
 
-            else dotIt.Invoke();
+            else action.Invoke();
         }
     }
 }
