@@ -89,9 +89,7 @@ namespace AlbeLix.Helper
             var encodejsonString = StringHelper.Base64Encode(jsonString);  //encode string to 64 base
             // Base64 output can contain '+', '/' and '=', which must be escaped to sit in a URL
             // path segment.
-            var escapedJsonString = Uri.EscapeDataString(encodejsonString);
-
-            return escapedJsonString;
+            return Uri.EscapeDataString(encodejsonString);
         }
     }
 }

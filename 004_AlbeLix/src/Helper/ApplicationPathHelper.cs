@@ -17,10 +17,7 @@ namespace AlbeLix.Helper
             var appAssembly = Assembly.GetEntryAssembly();
             if (appAssembly == null)
             {
-                var currentDomain = AppDomain.CurrentDomain;
-
-                var basePath = currentDomain.BaseDirectory;
-                return basePath;
+                return AppDomain.CurrentDomain.BaseDirectory;
             }
 
             return Path.GetDirectoryName(appAssembly.Location);
@@ -116,9 +113,7 @@ namespace AlbeLix.Helper
             // Null when no install folder was found, so callers must check before using the path.
             if (string.IsNullOrEmpty(installFolder)) return null;
 
-            string exeFile = "NordaZa.exe";
-
-            return Path.Combine(installFolder, exeFile);
+            return Path.Combine(installFolder, "NordaZa.exe");
         }
 
         public static string GetInstallFolderPath(AppInformation appInfo)
@@ -169,8 +164,7 @@ namespace AlbeLix.Helper
             using (RegistryKey rkLocalMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
             using (RegistryKey uninstallRoot = rkLocalMachine.OpenSubKey(RegistryEntryUninstall, write))
             {
-                var key = uninstallRoot?.OpenSubKey(id, write);
-                return key;
+                return uninstallRoot?.OpenSubKey(id, write);
             }
         }
     }

@@ -20,14 +20,13 @@ namespace AlbeLix.Models
             _commandParameter = commandParameter;
             bool createdNew = false;
             EventWaitHandle eventWaitHandle = null;
-            var eventWaitHandleName = name;
 
             //read more: https://stackoverflow.com/questions/229565/what-is-a-good-pattern-for-using-a-global-mutex-in-c?rq=1
             try
             {
                 // This succeeds only if another process already created the named event; any
                 // failure is taken to mean this is the first instance.
-                eventWaitHandle = EventWaitHandle.OpenExisting(eventWaitHandleName);
+                eventWaitHandle = EventWaitHandle.OpenExisting(name);
             }
             catch
             {
@@ -38,7 +37,7 @@ namespace AlbeLix.Models
             if (createdNew)  //to create new
             {
                 // AutoReset, so each Set from a later launch wakes the callback exactly once.
-                eventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, eventWaitHandleName);
+                eventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, name);
 
                 //When the EventWaitHandle is signalled (from another instance of the application for example), the WaitOrTimerCallback()
                 //method will be called by the ThreadPool.
