@@ -42,7 +42,7 @@ namespace AlbeLix.Models
                 //When the EventWaitHandle is signalled (from another instance of the application for example), the WaitOrTimerCallback()
                 //method will be called by the ThreadPool.
 
-                ThreadPool.RegisterWaitForSingleObject(eventWaitHandle, WaitOrTimerCallback, command, -1, false);
+                ThreadPool.RegisterWaitForSingleObject(eventWaitHandle, WaitOrTimerCallback, command, Timeout.Infinite, false);
                 eventWaitHandle.Close();
             }
             else //Signal the 'other' instance to activate itself
