@@ -336,13 +336,13 @@ namespace PritaNix.Controls.Panels
 				int? stupidIndexCheckIfUIElementIsInThisPanelXAtMomentOfAdding = positionXcurrentElement + positionYcurrentElement + (positionXnextElement + positionYnextElement);
 				if (stupidIndexCheckIfUIElementIsInThisPanelXAtMomentOfAdding == 0)
 				{
-					int tempIndex = Children.IndexOf(_currentSlide);
-					positionXcurrentElement = tempIndex;
-					positionYcurrentElement = tempIndex;
+					int currentIndex = Children.IndexOf(_currentSlide);
+					positionXcurrentElement = currentIndex;
+					positionYcurrentElement = currentIndex;
 
-					int tempOtherIndex = Children.IndexOf(element);
-					positionXnextElement = tempOtherIndex;
-					positionYnextElement = tempOtherIndex;
+					int nextIndex = Children.IndexOf(element);
+					positionXnextElement = nextIndex;
+					positionYnextElement = nextIndex;
 				}
 			}
 

@@ -301,7 +301,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
                     {
                         // Subscribing before Show guarantees that func runs exactly once for every
                         // way the window closes, including the close button.
-                        messageBox.Closed += (b, d) =>
+                        messageBox.Closed += (sender, args) =>
                         {
                             // Call return function
                             func?.Invoke(result);
