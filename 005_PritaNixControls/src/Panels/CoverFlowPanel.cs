@@ -324,8 +324,7 @@ namespace PritaNix.Controls.Panels
             }
             else if (IsInEndPosition())
             {
-                double maxWidth = GetLastMaxWidth();
-                ArtefactAnimator.AddEase(_stopPositionDummy, WidthProperty, maxWidth, SlideTime,
+                ArtefactAnimator.AddEase(_stopPositionDummy, WidthProperty, GetLastMaxWidth(), SlideTime,
                     GetTransitionType());
             }
             double left = Math.Max(0, (ActualWidth/Columns)*FixPosition);

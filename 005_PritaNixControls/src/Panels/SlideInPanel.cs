@@ -333,8 +333,7 @@ namespace PritaNix.Controls.Panels
 				// The sum is zero when all four positions are zero, which is the default for
 				// children that never got PositionX/PositionY set; then the child indices stand in
 				// for both axes, so moving to a higher index slides in from the right.
-				int? stupidIndexCheckIfUIElementIsInThisPanelXAtMomentOfAdding = positionXcurrentElement + positionYcurrentElement + (positionXnextElement + positionYnextElement);
-				if (stupidIndexCheckIfUIElementIsInThisPanelXAtMomentOfAdding == 0)
+				if (positionXcurrentElement + positionYcurrentElement + (positionXnextElement + positionYnextElement) == 0)
 				{
 					int currentIndex = Children.IndexOf(_currentSlide);
 					positionXcurrentElement = currentIndex;
@@ -353,8 +352,8 @@ namespace PritaNix.Controls.Panels
 			// A negative position on either element opts that axis out of direction finding; the
 			// difference is current minus next, so with current X 2 and next X 0 the result is 2
 			// and the next view enters from the left side.
-			int? directionX = positionXcurrentElement < 0 || positionXnextElement < 0 ? (int?) null : positionXcurrentElement - positionXnextElement;
-			int? directionY = positionYcurrentElement < 0 || positionYnextElement < 0 ? (int?)null : positionYcurrentElement - positionYnextElement;
+			int? directionX = positionXcurrentElement < 0 || positionXnextElement < 0 ? null : positionXcurrentElement - positionXnextElement;
+			int? directionY = positionYcurrentElement < 0 || positionYnextElement < 0 ? null : positionYcurrentElement - positionYnextElement;
 
 			// Two views on the same grid cell (or with both axes opted out) have no direction to
 			// slide in, so this throws instead of swapping silently.
@@ -444,21 +443,21 @@ namespace PritaNix.Controls.Panels
 					// Each case starts the view one panel height or width beyond the opposite edge
 					// it exits to, so the two views move as one strip.
 					element.SetValue(TopProperty, -ActualHeight - TopOffset);
-					element.SetValue(LeftProperty, (double)LeftOffset);
+					element.SetValue(LeftProperty, LeftOffset);
 					ArtefactAnimator.AddEase(element, TopProperty, TopOffset, time, GetTransitionType());
 					break;
 				case Direction.Left:
-					element.SetValue(TopProperty, (double)TopOffset);
+					element.SetValue(TopProperty, TopOffset);
 					element.SetValue(LeftProperty, ActualWidth + RightOffset);
 					ArtefactAnimator.AddEase(element, LeftProperty, LeftOffset, time, GetTransitionType());
 					break;
 				case Direction.Bottom:
 					element.SetValue(TopProperty, ActualHeight + BottomOffset);
-					element.SetValue(LeftProperty, (double)LeftOffset);
+					element.SetValue(LeftProperty, LeftOffset);
 					ArtefactAnimator.AddEase(element, TopProperty, TopOffset, time, GetTransitionType());
 					break;
 				case Direction.Right:
-					element.SetValue(TopProperty, (double)TopOffset);
+					element.SetValue(TopProperty, TopOffset);
 					element.SetValue(LeftProperty, -ActualWidth - LeftOffset);
 					ArtefactAnimator.AddEase(element, LeftProperty, LeftOffset, time, GetTransitionType());
 					break;

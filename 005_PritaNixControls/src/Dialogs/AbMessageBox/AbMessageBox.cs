@@ -297,7 +297,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
 
                     // Hooking Closed and calling Show must happen on the UI thread that owns the
                     // window.
-                    Application.Current.Dispatcher.Invoke((Action)delegate
+                    Application.Current.Dispatcher.Invoke(delegate
                     {
                         // Subscribing before Show guarantees that func runs exactly once for every
                         // way the window closes, including the close button.

@@ -44,9 +44,9 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox.View
         /// </summary>
         private void AbMessageBoxWindow_OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (this.DataContext is AbMessageBoxViewModel)
+            if (this.DataContext is AbMessageBoxViewModel viewModel)
             {
-                (this.DataContext as AbMessageBoxViewModel).ButtonClickedCommand = new AbMessageBoxResultCommand(result =>
+                viewModel.ButtonClickedCommand = new AbMessageBoxResultCommand(result =>
                 {
                     this.Result = result;
 
