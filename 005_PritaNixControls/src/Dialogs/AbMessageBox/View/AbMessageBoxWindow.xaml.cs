@@ -25,8 +25,8 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox.View
         {
             // The large initial size is used until Resize measures the content on Loaded and
             // shrinks the window to fit.
-            this.Width = 2147483647;
-            this.Height = 2147483647;
+            this.Width = int.MaxValue;
+            this.Height = int.MaxValue;
 
             InitializeComponent();
         }
