@@ -300,13 +300,13 @@ namespace PhotoSort.Helper
                 }
             }
 
-            int favCounter = favorites.Count.ToString().Length < 4 ? 3 : favorites.Count.ToString().Length;
+            int favDigits = favorites.Count.ToString().Length < 4 ? 3 : favorites.Count.ToString().Length;
             int fileCounter = 0;
             foreach (var favImage in favorites)
             {
                 // Here numbering starts at 0 (Favorit000), unlike ExportFavorites. A failed copy
                 // neither advances the counter nor checks for cancellation.
-                if (SaveFavorite(favImage, favoriteFolder, fileCounter, favCounter))
+                if (SaveFavorite(favImage, favoriteFolder, fileCounter, favDigits))
                 {
                     // Progress is reported before increment, so the first favorite reports 0%.
                     double current = ((double)100 / count) * ((double)fileCounter);

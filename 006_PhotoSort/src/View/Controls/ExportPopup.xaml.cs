@@ -81,14 +81,14 @@ namespace PhotoSort.View.Controls
 
         private void BrowseClick(object sender, RoutedEventArgs e)
         {
-            var folder = fileDialog();
+            var folder = BrowseFolder();
             OutputPath = folder;
             InvokePropertyChanged(nameof(OutputPath));
             // The text box is updated directly as well as through the change notification.
             Output.Text = folder;
         }
 
-        private string fileDialog()
+        private string BrowseFolder()
         {
             // ShowNewFolderButton lets the user create the export folder from inside the dialog.
             VistaFolderBrowserDialog dialog = new VistaFolderBrowserDialog

@@ -1,11 +1,11 @@
 using System.Windows;
-using UCapt=System.Windows.Controls;
+using UC = System.Windows.Controls;
 using MinoDor;
 using PritaNix.Controls.Dialogs.AbMessageBox.Interfaces;
 
 namespace PhotoSort.View.Controls
 {
-    public partial class MessagePopup : UCapt.UserControl
+    public partial class MessagePopup : UC.UserControl
     {
         //###############
         //# Dependecys #

@@ -10,11 +10,11 @@ using PritaNix.Controls.Dialogs.AbMessageBox.Interfaces;
 using PhotoSort.Model;
 using PhotoSort.ViewModel.ObservableComponent;
 using PhotoSort.ViewModel.ViewModels;
-using UCapt = System.Windows.Controls;
+using UC = System.Windows.Controls;
 
 namespace PhotoSort.View.Controls
 {
-    public partial class NewAlbumPopup : UCapt.UserControl, IAbMessageBoxResultCommand, INotifyPropertyChanged, IDataErrorInfo
+    public partial class NewAlbumPopup : UC.UserControl, IAbMessageBoxResultCommand, INotifyPropertyChanged, IDataErrorInfo
     {
         //#####################
         //# Privat Attributes #

@@ -23,31 +23,31 @@ namespace PhotoSort.View.Converter
         /// <returns></returns>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            Album FirstChild = null;
-            bool? IsTheFirstIsEnabled = null;
+            Album album = null;
+            bool? isImportActive = null;
 
             // The album and the flag may arrive in either binding slot; the first matching slot
             // wins, and at least two values are expected.
             if (values[0] is Album)
             {
-                FirstChild = values[0] as Album;
+                album = values[0] as Album;
             }
             else if (values[1] is Album)
             {
-                FirstChild = values[1] as Album;
+                album = values[1] as Album;
             }
 
             if (values[1] is bool)
             {
-                IsTheFirstIsEnabled = (bool)values[1];
+                isImportActive = (bool)values[1];
             }
             else if (values[0] is bool)
             {
-                IsTheFirstIsEnabled = (bool)values[0];
+                isImportActive = (bool)values[0];
             }
 
             // Without both an album and a flag the expander stays enabled.
-            if (FirstChild == null || (bool?)IsTheFirstIsEnabled == null)
+            if (album == null || (bool?)isImportActive == null)
             {
                 return true;
             }
@@ -58,18 +58,18 @@ namespace PhotoSort.View.Converter
             }
 
             // The album that is currently active is always enabled, whatever the flag says.
-            if (MainViewModel.Instance.ActiveAlbum.Id == FirstChild.Id)
+            if (MainViewModel.Instance.ActiveAlbum.Id == album.Id)
             {
                 return true;
             }
 
-            // Otherwise the result is the inverse of the flag: an enabled first child disables
+            // Otherwise the result is the inverse of the flag: a running import disables
             // this expander.
-            if (IsTheFirstIsEnabled == true)
+            if (isImportActive == true)
             {
                 return false;
             }
-            else if (IsTheFirstIsEnabled == false)
+            else if (isImportActive == false)
             {
                 return true;
             }
