@@ -309,7 +309,7 @@ namespace PhotoSort.Helper
                 if (SaveFavorite(favImage, favoriteFolder, fileCounter, favDigits))
                 {
                     // Progress is reported before increment, so the first favorite reports 0%.
-                    double current = ((double)100 / count) * ((double)fileCounter);
+                    double current = ((double)100 / count) * fileCounter;
                     this.worker.ReportProgress((int)Math.Round(current));
 
                     fileCounter++;
@@ -363,7 +363,7 @@ namespace PhotoSort.Helper
                     }
                     // Progress is reported before the increment, so the final value stays one step
                     // below 100%.
-                    double current = ((double)100 / count) * ((double)progressCounter);
+                    double current = ((double)100 / count) * progressCounter;
                     this.worker.ReportProgress((int)Math.Round(current));
                     progressCounter++;
                 }

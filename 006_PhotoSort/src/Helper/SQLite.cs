@@ -431,8 +431,7 @@ namespace PhotoSort.Helper
                 command.ExecuteNonQuery();
                 command = conn.CreateCommand();
                 command.CommandText = "select last_insert_rowid()";
-                Int64 ImageId = (Int64)command.ExecuteScalar();
-                image.Id = ImageId;
+                image.Id = (Int64)command.ExecuteScalar();
             }
             else
             {

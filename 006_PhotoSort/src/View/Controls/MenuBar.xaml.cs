@@ -108,7 +108,7 @@ namespace PhotoSort.View.Controls
                 {
                     // DoDragDrop blocks until the drop finishes. The payload is the Category
                     // object itself, which DropCategory reads back by type.
-                    DragDropEffects res = DragDrop.DoDragDrop(button, Category, DragDropEffects.Copy);
+                    DragDrop.DoDragDrop(button, Category, DragDropEffects.Copy);
                 }
             }
         }
@@ -142,7 +142,7 @@ namespace PhotoSort.View.Controls
 
                     if (Category != null && button != null)
                     {
-                        DragDropEffects res = DragDrop.DoDragDrop(button, Category, DragDropEffects.Copy);
+                        DragDrop.DoDragDrop(button, Category, DragDropEffects.Copy);
                     }
                 }
             }
@@ -157,7 +157,7 @@ namespace PhotoSort.View.Controls
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 DependencyObject button = ((Border)sender);
-                DragDropEffects res = DragDrop.DoDragDrop(button, "fave_item", DragDropEffects.Copy);
+                DragDrop.DoDragDrop(button, "fave_item", DragDropEffects.Copy);
             }
         }
 

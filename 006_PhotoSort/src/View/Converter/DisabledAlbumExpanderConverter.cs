@@ -47,7 +47,7 @@ namespace PhotoSort.View.Converter
             }
 
             // Without both an album and a flag the expander stays enabled.
-            if (album == null || (bool?)isImportActive == null)
+            if (album == null || isImportActive == null)
             {
                 return true;
             }

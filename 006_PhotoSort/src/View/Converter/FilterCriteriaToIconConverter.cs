@@ -40,7 +40,7 @@ namespace PhotoSort.View.Converter
             {
                 // Sets Foreground on the shared icon object, so every place showing this
                 // category's icon picks up the last colour applied here.
-                if (((Category)value).Icon.GetType() == typeof(filter_fav_icon))
+                if (category.Icon.GetType() == typeof(filter_fav_icon))
                 {
                     category.Icon.Foreground = (Brush)Application.Current.Resources["ComboBox.Static.Background"];
                 }
