@@ -61,9 +61,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
         /// <returns>The result of the message box.<br />Is one of the following <see cref="MessageBoxResult"/> values: OK, Cancel, Yes, No.</returns>
         public static MessageBoxResult ShowDialog(string text, string caption = null, MessageBoxButton buttons = MessageBoxButton.OK, AbMessageBoxImage image = AbMessageBoxImage.Info, string okText = null, string cancelText = null, string yesText = null, string noText = null, bool isCloseButtonVisible = true)
         {
-            // Casting null to Window picks the owner overload instead of the UserControl one.
-            // Without the cast the call would be ambiguous.
-            return AbMessageBox.ShowDialog((Window)null, text, caption, buttons, image, okText, cancelText, yesText, noText, isCloseButtonVisible);
+            return AbMessageBox.ShowDialog(null, text, caption, buttons, image, okText, cancelText, yesText, noText, isCloseButtonVisible);
         }
 
         /// <summary>
@@ -99,9 +97,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
         /// <returns>The result of the message box.<br />Is one of the following <see cref="MessageBoxResult"/> values: OK, Cancel, Yes, No.</returns>
         public static MessageBoxResult ShowDialog(UserControl customMessageBoxContent, string caption = null, MessageBoxButton buttons = MessageBoxButton.OK, string okText = null, string cancelText = null, string yesText = null, string noText = null, bool isCloseButtonVisible = true)
         {
-            // The cast chooses the owner overload. A bare null would match both the Window and the
-            // string first parameters.
-            return ShowDialog((Window)null, customMessageBoxContent, caption, buttons, okText, cancelText, yesText, noText, isCloseButtonVisible);
+            return ShowDialog(null, customMessageBoxContent, caption, buttons, okText, cancelText, yesText, noText, isCloseButtonVisible);
         }
 
         /// <summary>
@@ -183,8 +179,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
         /// <param name="isCloseButtonVisible">Specifies whether the close button is visible.</param>
         public static void Show(string text, string caption = null, MessageBoxButton buttons = MessageBoxButton.OK, AbMessageBoxImage image = AbMessageBoxImage.Info, string okText = null, string cancelText = null, string yesText = null, string noText = null, ReadyFunc func = null, bool isCloseButtonVisible = true)
         {
-            // The cast selects the Window overload over the UserControl overload.
-            Show((Window)null, text, caption, buttons, image, okText, cancelText, yesText, noText, func, isCloseButtonVisible);
+            Show(null, text, caption, buttons, image, okText, cancelText, yesText, noText, func, isCloseButtonVisible);
         }
 
         /// <summary>
@@ -221,8 +216,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
         /// <param name="isCloseButtonVisible">Specifies whether the close button is visible.</param>
         public static void Show(UserControl customMessageBoxContent, string caption, MessageBoxButton buttons = MessageBoxButton.OK, string okText = null, string cancelText = null, string yesText = null, string noText = null, ReadyFunc func = null, bool isCloseButtonVisible = true)
         {
-            // Casting null to Window avoids ambiguity with the text overloads.
-            Show((Window)null, customMessageBoxContent, caption, buttons, okText, cancelText, yesText, noText, func, isCloseButtonVisible);
+            Show(null, customMessageBoxContent, caption, buttons, okText, cancelText, yesText, noText, func, isCloseButtonVisible);
         }
 
         /// <summary>
@@ -344,8 +338,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
         /// <returns>The result of the message box.<br />Is one of the following <see cref="MessageBoxResult"/> values: OK, Cancel, Yes, No.</returns>
         public static async Task<MessageBoxResult> ShowAsync(string text, string caption = null, MessageBoxButton buttons = MessageBoxButton.OK, AbMessageBoxImage image = AbMessageBoxImage.Info, string okText = null, string cancelText = null, string yesText = null, string noText = null, bool isCloseButtonVisible = true)
         {
-            // The cast selects the Window overload.
-            return await ShowAsync((Window)null, text, caption, buttons, image, okText, cancelText, yesText, noText, isCloseButtonVisible);
+            return await ShowAsync(null, text, caption, buttons, image, okText, cancelText, yesText, noText, isCloseButtonVisible);
         }
 
         /// <summary>
@@ -382,8 +375,7 @@ namespace PritaNix.Controls.Dialogs.AbMessageBox
         /// <returns>The result of the message box.<br />Is one of the following <see cref="MessageBoxResult"/> values: OK, Cancel, Yes, No.</returns>
         public static async Task<MessageBoxResult> ShowAsync(UserControl customMessageBoxContent, string caption, MessageBoxButton buttons = MessageBoxButton.OK, string okText = null, string cancelText = null, string yesText = null, string noText = null, bool isCloseButtonVisible = true)
         {
-            // Casting null to Window keeps overload resolution on the owner variant.
-            return await ShowAsync((Window)null, customMessageBoxContent, caption, buttons, okText, cancelText, yesText, noText, isCloseButtonVisible);
+            return await ShowAsync(null, customMessageBoxContent, caption, buttons, okText, cancelText, yesText, noText, isCloseButtonVisible);
         }
 
         /// <summary>
